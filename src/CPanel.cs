@@ -1,0 +1,83 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays show and hide clips by sampling them by hand with unscaled time, so they run while
+/// Time.timeScale is 0.
+/// </summary>
+public class CPanel : MonoBehaviour {
+
+	public string hide;
+	public string show;
+
+
+
+	private string currentClip=string.Empty;
+
+	
+	public void SetActive (bool a)
+	{
+		// A request for the current state is ignored, so a running clip is not restarted.
+		if (gameObject.activeSelf == a){
+			return;
+		}
+		
+		currentClip = string.Empty;
+		if ( ! a){
+			if (hide != string.Empty){
+				currentClip = hide;
+			}else {
+				gameObject.SetActive (false);
+				return;
+			}
+		}
+		
+		if (a){
+			gameObject.SetActive (true);
+			if (show != string.Empty){
+				currentClip = show;
+			}else {
+				return;
+			}
+			Update ();
+		}
+		
+		if (currentClip == string.Empty){
+			return;
+		}
+		
+		GetComponent<Animation>().Play (currentClip);
+		GetComponent<Animation>()[currentClip].time = 0f;
+	}
+	
+	void Update ()
+	{
+		if (currentClip == string.Empty){
+			return;
+		}
+		
+		if (currentClip == hide){
+			// Input is off for the whole hide clip and returns only when show completes.
+			GetComponent<CanvasGroup>().interactable = false;
+		}
+		
+		// The step is capped at Time.maximumDeltaTime so one long frame cannot skip the clip.
+		GetComponent<Animation>()[currentClip].time += Mathf.Min(Time.unscaledDeltaTime, Time.maximumDeltaTime);
+		// The state is enabled only around Sample, so the Animation does not also advance it on
+		// its own.
+		GetComponent<Animation>()[currentClip].enabled = true;
+		GetComponent<Animation>().Sample ();
+		GetComponent<Animation>()[currentClip].enabled = false;
+		
+		if (GetComponent<Animation>()[currentClip].time >= GetComponent<Animation>()[currentClip].length)
+		{
+			if (currentClip == hide){
+				gameObject.SetActive (false);
+			}else
+				if (currentClip == show){
+					GetComponent<CanvasGroup>().interactable = true;
+				}
+			
+			currentClip = string.Empty;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the countdown to the next reward ad, or "Watch AD" when due.
+/// </summary>
+public class UpdateTimer : MonoBehaviour {
+	public Text adText;
+	// Use this for initialization
+	void OnEnable () {
+		// Ticks every second; each enable adds another repeat.
+		InvokeRepeating ("OnUpdateTimer", 1f, 1f);
+	}
+
+	void OnUpdateTimer(){
+		if (!string.IsNullOrEmpty (DataManager.instance.gameData_Main.rewardLifeTimeStamp)) {
+			// The stored stamp is when the ad becomes available, so a positive gap is time still
+			// to wait.
+			DateTime stateTime = Convert.ToDateTime (DataManager.instance.gameData_Main.rewardLifeTimeStamp);
+			TimeSpan elapsedTime = stateTime - DateTime.Now;
+			if (elapsedTime.TotalSeconds <= 0) {
+				adText.text = String.Format ("Watch AD",elapsedTime.Hours,elapsedTime.Minutes,elapsedTime.Seconds);	
+			} else {
+				// Hours only, so waits of a day or more lose the day count.
+				adText.text = String.Format ("{0:D2}:{1:D2}:{2:D2}",elapsedTime.Hours,elapsedTime.Minutes,elapsedTime.Seconds);	
+			}	
+		} else {
+			adText.text = String.Format ("Watch AD");
+		}
+
+	}
+
+}
