@@ -5,9 +5,6 @@ using UnityEngine.UI;
 using System;
 using MiniJSON;
 using Facebook.Unity;
-using static LevelMap;
-using static LevelFinishedPanel;
-using static LevelFailedPanel;
 
 /// <summary>
 /// Mailbox with three tabs: index 0 is gifts, 1 is requests, 2 is ask. The same index picks the tab

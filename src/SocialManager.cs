@@ -26,7 +26,6 @@ public class SocialManager : MonoBehaviour
 
 	public static SocialManager instance;
 
-	public InitialSignInPage initialSignInPage;
 	public Text LoginToggleButtonText;
 	public Text testDebug;
 	public IAP iapScript;
