@@ -10,7 +10,7 @@ public class PopupPanel : MonoBehaviour {
 	public Button okButton;
 
 	public void okORnoButtonCLK(){
-		ControlAssistant.main.TurnController(true, 0f);
+		StartCoroutine (ControlAssistant.main.TurnController (true, 0f));
 		this.gameObject.SetActive (false);
 		BoosterManager.canEnable = true;
 	}
