@@ -1,0 +1,115 @@
+// Stands in for the Facebook SDK for Unity (Facebook.Unity): the delegates, enums, access token
+// and result types the game reads. Results are built from a raw JSON answer, as in the SDK.
+using System;
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public delegate void HideUnityDelegate(bool isUnityShown);
+
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod
+    {
+        GET,
+        POST,
+        DELETE
+    }
+
+    public enum OGActionType
+    {
+        SEND,
+        ASKFOR,
+        TURN
+    }
+
+    public class AccessToken
+    {
+        public static AccessToken CurrentAccessToken { get; internal set; }
+
+        public string TokenString { get; private set; }
+        public string UserId { get; private set; }
+        public DateTime ExpirationTime { get; private set; }
+        public IEnumerable<string> Permissions { get; private set; }
+        public DateTime? LastRefresh { get; private set; }
+
+        internal AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        {
+            TokenString = tokenString;
+            UserId = userId;
+            ExpirationTime = expirationTime;
+            Permissions = permissions;
+            LastRefresh = DateTime.Now;
+        }
+    }
+
+    public interface IResult
+    {
+        string Error { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+        string RawResult { get; }
+        bool Cancelled { get; }
+    }
+
+    public interface ILoginResult : IResult
+    {
+        AccessToken AccessToken { get; }
+    }
+
+    public interface IGraphResult : IResult
+    {
+        IList<object> ResultList { get; }
+    }
+
+    public interface IShareResult : IResult
+    {
+        string PostId { get; }
+    }
+
+    public interface IAppRequestResult : IResult
+    {
+        string RequestID { get; }
+        IEnumerable<string> To { get; }
+    }
+
+    /// <summary>One result class for every call: the raw JSON and what the SDK reads out of it.</summary>
+    internal class FacebookResult : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
+    {
+        public string Error { get; private set; }
+        public IDictionary<string, object> ResultDictionary { get; private set; }
+        public string RawResult { get; private set; }
+        public bool Cancelled { get; private set; }
+        public AccessToken AccessToken { get; private set; }
+        public IList<object> ResultList { get; private set; }
+        public string PostId { get; private set; }
+        public string RequestID { get; private set; }
+        public IEnumerable<string> To { get; private set; }
+
+        public FacebookResult(object answer, AccessToken token = null)
+        {
+            RawResult = global::MiniJSON.Json.Serialize(answer);
+            object parsed = global::MiniJSON.Json.Deserialize(RawResult);
+            ResultDictionary = parsed as IDictionary<string, object>;
+            ResultList = parsed as IList<object>;
+            AccessToken = token;
+            if (ResultDictionary == null)
+                return;
+            object value;
+            if (ResultDictionary.TryGetValue("cancelled", out value) && value is bool)
+                Cancelled = (bool)value;
+            if (ResultDictionary.TryGetValue("error", out value))
+            {
+                IDictionary<string, object> error = value as IDictionary<string, object>;
+                Error = error != null && error.ContainsKey("message") ? (string)error["message"] : Convert.ToString(value);
+            }
+            if (ResultDictionary.TryGetValue("postId", out value))
+                PostId = (string)value;
+            if (ResultDictionary.TryGetValue("request", out value))
+                RequestID = (string)value;
+            if (ResultDictionary.TryGetValue("to", out value) && value is string)
+                To = ((string)value).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+    }
+}
