@@ -799,7 +799,7 @@ public class MailBoxManagerNew : MonoBehaviour {
                                             GetCurrentTabFields(0);  //where gift tab is selcted(index 0)
                                             Invoke("LoadFieldFBImg", 1f);
                                         }
-                                        createRewardObj.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.GiftField, mailRrewardDataList);
+                                        createRewardObj.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.reciveField, mailRrewardDataList);
                                     }
                                     CheckGiftsRequest();
                                 }
