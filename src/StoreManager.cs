@@ -84,9 +84,9 @@ public class StoreManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only the keys cut, colorFlip, freeBomb and shake are kept; other keys are ignored. Values
-	/// must parse as whole numbers. Dictionary.Add throws on a key already present, so this must
-	/// run once per instance.
+	/// Only the keys the store sells or a booster spends are kept (cut, colorFlip, freeBomb, shake,
+	/// switch, finger, colorchanger); other keys are ignored. Values must parse as whole numbers.
+	/// Dictionary.Add throws on a key already present, so this must run once per instance.
 	/// </summary>
 	void FetchData ()
 	{
@@ -110,6 +110,7 @@ public class StoreManager : MonoBehaviour
 					case "freeBomb":
 						powerupCountDict.Add (s, int.Parse (tempItemCountDict [s].ToString ()));
 						break;
+					case "switch": case "finger": case "colorchanger":
 					case "shake":
 						powerupCountDict.Add (s, int.Parse (tempItemCountDict [s].ToString ()));
 						break;
@@ -131,6 +132,7 @@ public class StoreManager : MonoBehaviour
 				case "freeBomb":
 					powerupCountDict.Add (s, int.Parse (dict [s].ToString ()));
 					break;
+				case "switch": case "finger": case "colorchanger":
 				case "shake":
 					powerupCountDict.Add (s, int.Parse (dict [s].ToString ()));
 					break;
