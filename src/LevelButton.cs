@@ -1,0 +1,92 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+/// <summary>
+/// A level on the map, named by its level number. It loads its profile from the level list, is
+/// open when the level before is complete, opens the level's description and starts the level.
+/// </summary>
+public class LevelButton : MonoBehaviour
+{
+	public static LevelButton main;
+
+	/// <summary>
+	/// The level last picked on the map (set through LevelDescriptionLogic.SaveLevel).
+	/// </summary>
+	public LevelButton previousLevelButton;
+	public LevelProfile profile;
+
+	void Awake ()
+	{
+		main = this;
+	}
+
+	/// <summary>
+	/// Once the level list and the saved progress are loaded: the profile named by this button's
+	/// level number, the button open or locked, and its stars when it has ScoreStarFromMemoryOutside
+	/// children. Kept up to date while the map is shown (a level won or skipped opens the next).
+	/// </summary>
+	void Update ()
+	{
+		if (JsonManager.instance == null || JsonManager.instance.levelList == null ||
+			DataManager.instance == null || DataManager.instance.completeLevel == null)
+			return;
+
+		if (profile == null || profile.level == 0)
+			profile = LevelProfile.FromData (JsonManager.instance.levelList [int.Parse (name) - 1] as IDictionary);
+
+		Button button = GetComponent<Button> ();
+		if (button != null)
+			button.interactable = IsOpen ();
+		foreach (ScoreStarFromMemoryOutside star in GetComponentsInChildren<ScoreStarFromMemoryOutside> ()) {
+			star.button = this;
+			star.SetStar ();
+		}
+	}
+
+	bool IsOpen ()
+	{
+		return profile.level == 1 || !DataManager.instance.ReturnBool (DataManager.TypeOfCategory.LevelData, profile.level - 1);
+	}
+
+	/// <summary>
+	/// The button's click: shows the level's description popup.
+	/// </summary>
+	public void OnClick ()
+	{
+		if (profile == null || profile.level == 0 || !IsOpen ())
+			return;
+
+		LevelProfile.main = profile;
+		UIServer.main.DisplayLevelDescription ();
+		LevelDescriptionLogic.instance.SaveLevel (this);
+
+		LevelDescriptionLogic description = LevelDescriptionLogic.instance;
+		int bestScore = DataManager.instance.ReturnInt (DataManager.TypeOfData.LevelData, profile.level);
+		if (bestScore > 0) {
+			description.ShowBestScore (bestScore);
+		} else {
+			description.bestScoreLabel.gameObject.SetActive (false);
+			description.bestScoreValue.gameObject.SetActive (false);
+			description.bestScoreLabel1.gameObject.SetActive (false);
+			description.bestScoreValue1.gameObject.SetActive (false);
+		}
+	}
+
+	/// <summary>
+	/// The description's Play: builds the board and starts the session, unless no life is left.
+	/// </summary>
+	public void LoadLevel ()
+	{
+		if (LifeManager.Instance.IsOutOfLife ()) {
+			UIServer.main.DisplayNoLifePopup ();
+			return;
+		}
+
+		LevelProfile.main = profile;
+		UIServer.main.levelDescription.SetActive (false);
+		FieldAssistant.main.CreateField ();
+		SessionAssistant.main.StartSession (profile);
+		UIServer.main.ShowPage ("Field");
+	}
+}

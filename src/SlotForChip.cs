@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the chip of a slot; a chip's parentSlot points here.
+/// </summary>
+public class SlotForChip : MonoBehaviour
+{
+	public Slot slot;
+	public Chip chip;
+
+	void Awake ()
+	{
+		if (slot == null)
+			slot = GetComponent<Slot> ();
+	}
+}

@@ -1,0 +1,6 @@
+public enum StarType
+{
+	First,
+	Second,
+	Third
+}
