@@ -302,10 +302,10 @@ public class FBLeaderBoardManager : MonoBehaviour
     {
         string url = serverBaseUrl + "applicationKey=" + serverApplicationKey + "&userId=" + serverUserID + "&accessToken=" + serverAccessToken + "&user_store_transaction_id=" +user_store_transaction_id+"&methodName=" + getDiamondsUpdateKeyword;
         WWW www = new WWW(url);
-        StartCoroutine(callBackUpdateTransaction(www));
+        StartCoroutine(callBackUpdateTransaction(www, diamondCount));
     }
 
-    IEnumerator callBackUpdateTransaction(WWW www)
+    IEnumerator callBackUpdateTransaction(WWW www, int diamondCount)
     {
         yield return  www;
         Debug.Log(www.text);
