@@ -119,9 +119,6 @@ public class FacebookManager : MonoBehaviour
 			UIServer.main.LogginFirstForMailBoxPanel.SetActive (false);
 			UIServer.main.EnableMailBoxPanel ();
 			break;
-		case SocialManager.ActionType.FaceBookInvite:
-			InviteOnFB ();
-			break;
 		}
 	}
 
@@ -161,16 +158,8 @@ public class FacebookManager : MonoBehaviour
 		AppsFlyierEvents.instance.AFShareEvent ();
 	}
 
-	/// <summary>
-	/// App requests need a login, so a logged-out player logs in first and the invite follows.
-	/// </summary>
 	public void InviteOnFB ()
 	{
-		if (!FB.IsLoggedIn) {
-			currentType = SocialManager.ActionType.FaceBookInvite;
-			CallFBLogin ();
-			return;
-		}
 		FB.AppRequest ("Come and play with me!", null, null, null, null, string.Empty, "Invite friends", InviteCallback);
 	}
 
