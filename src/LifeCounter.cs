@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the player's life count on its label. Callers that change the count ask for the label a
-/// moment later, so the label reads LifeManager's count after the change has settled.
+/// Shows the player's life count on its label when its screen opens. Callers that change the
+/// count ask for the label a moment later, so the label reads LifeManager's count after the change
+/// has settled.
 /// </summary>
 public class LifeCounter : MonoBehaviour
 {
@@ -14,6 +15,11 @@ public class LifeCounter : MonoBehaviour
 	void Awake ()
 	{
 		instance = this;
+	}
+
+	void OnEnable ()
+	{
+		ShowLifeDelayed ();
 	}
 
 	public void ShowLifeDelayed ()
