@@ -76,6 +76,7 @@ public class LifeManager : MonoBehaviour
 			TimeSpan lifeLostTime = (DateTime.Now - lostLifeTimeStamp);
 			remaining = timeForLife - lifeLostTime;              			//how long player have to wait until he gets next life
 			waitTime = remaining;
+			remainingTimeWhenOutofLifeText.text = String.Format ("{0:D2}:{1:D2}:{2:D2}", remaining.Hours, remaining.Minutes, remaining.Seconds);
 
 			if (lifeLostTime.TotalSeconds >= timeForLife.TotalSeconds) {
 				int livesEarned = (int)(lifeLostTime.TotalSeconds / timeForLife.TotalSeconds);
