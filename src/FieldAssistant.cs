@@ -106,7 +106,7 @@ public class FieldAssistant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Breaks the jelly under slot (x, y), if any, and counts it for the achievements.
+	/// Breaks the jelly under slot (x, y), if any.
 	/// </summary>
 	public void JellyCrush (int x, int y)
 	{
@@ -119,7 +119,6 @@ public class FieldAssistant : MonoBehaviour
 		// Deactivated at once, so counts made before the end of the frame no longer see it.
 		jelly.gameObject.SetActive (false);
 		Destroy (jelly.gameObject);
-		AchievmentManager.instance.GetJellyCount ();
 		AudioAssistant.Shot ("JellyCrush");
 	}
 

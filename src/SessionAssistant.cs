@@ -159,6 +159,10 @@ public class SessionAssistant : MonoBehaviour
 		AchievmentManager am = AchievmentManager.instance;
 		am.ResetPowerUpLevelsAndBomb ();
 		am.ResetTempJellyBlockCount ();
+		// The level's jellies: a win adds them all to the jellies destroyed, a loss those that
+		// are no longer left (AddLoseMatchJellyBlock).
+		for (int i = FindObjectsOfType (typeof(Jelly)).Length; i > 0; i--)
+			am.GetJellyCount ();
 		am.isFromReviveGame = false;
 		am.isFromCombineBomb = false;
 		am.isPlayedAlready = false;
@@ -884,7 +888,8 @@ public class SessionAssistant : MonoBehaviour
 		StartCoroutine (FieldCamera.main.HideFieldRoutine ());
 
 		UIServer.main.winBestScoreText.text = DataManager.instance.ReturnInt (DataManager.TypeOfData.LevelData, level).ToString ();
-		UIServer.main.DisplayLargePopup ("win");
+		// Levels of the second map have their own OK, back to that map.
+		UIServer.main.DisplayLargePopup (level > 50 ? "LevelList1" : "win");
 	}
 
 	/// <summary>
