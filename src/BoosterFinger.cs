@@ -14,6 +14,7 @@ public class BoosterFinger : MonoBehaviour
     void OnEnable ()
     {
         TurnController (false);
+        BoosterManager.canEnable = true;
         BoosterManager.instance.SetCurrentBooster (BoosterManager.CurrentBooster.MagicFinger);
         BoosterManager.instance.DisableTouchOnField (false);
         StartCoroutine (Finger());

@@ -37,6 +37,7 @@ public class ColorChanger : MonoBehaviour
 		TurnController (false);
 		isFirstTime = true;
 		state = State.Click;
+		BoosterManager.canEnable = true;
 		BoosterManager.instance.SetCurrentBooster (BoosterManager.CurrentBooster.ColorChanger);
 		BoosterManager.instance.DisableTouchOnField (false);
 	}
