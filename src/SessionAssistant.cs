@@ -153,6 +153,8 @@ public class SessionAssistant : MonoBehaviour
 		dirty = true;
 		lastSwapA = null;
 		lastSwapB = null;
+		// A level left midway (quit, skip) leaves its tutorial step open; it ends on the new board.
+		EndTutorialStep ();
 
 		// Per-level achievement state; the flags are set once a level is counted and start over
 		// with each level.
