@@ -48,6 +48,7 @@ public static class GameHost
         // A start is a fresh launch: whatever an earlier start in this process left goes first
         // (the saves stay on disk).
         Engine.Reset();
+        Facebook.Unity.FacebookAccount.Reset();
         string dir = DataDirectory(dataDir);
         Directory.CreateDirectory(dir);
         Application.persistentDataPath = Path.GetFullPath(dir);
@@ -307,6 +308,8 @@ public class Commands
         }
         if (!go.activeInHierarchy && (go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null))
             return "click: " + name + " is not on screen (inactive): not pressed\n";
+        if (!ReceivesClicks(go) && (go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null))
+            return "click: " + name + " is covered (a CanvasGroup above lets clicks through): not pressed\n";
         Button button = go.GetComponent<Button>();
         if (button != null)
         {
@@ -322,6 +325,20 @@ public class Commands
             return note;
         }
         return note + "click: " + name + " has no Button or Toggle (give a method)\n";
+    }
+
+    /// <summary>False when a CanvasGroup above (up to one ignoring its parents) does not block
+    /// raycasts: Unity's raycaster then lets the press through to what lies under it.</summary>
+    static bool ReceivesClicks(GameObject go)
+    {
+        for (Transform t = go.transform; t != null; t = t.parent)
+            foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+            {
+                if (!g.enabled) continue;
+                if (!g.blocksRaycasts) return false;
+                if (g.ignoreParentGroups) return true;
+            }
+        return true;
     }
 
     // ---------------- printing ----------------

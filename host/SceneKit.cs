@@ -167,3 +167,22 @@ public class FxLifetime : MonoBehaviour
         Destroy(gameObject, lifetime);
     }
 }
+
+/// <summary>
+/// A see-through image laid over a part of a screen: while it is shown, that part takes no presses
+/// (what a raycast-target Image on top does in the editor).
+/// </summary>
+public class ClickBlocker : MonoBehaviour
+{
+    public CanvasGroup covered;
+
+    void OnEnable()
+    {
+        covered.blocksRaycasts = false;
+    }
+
+    void OnDisable()
+    {
+        covered.blocksRaycasts = true;
+    }
+}

@@ -420,9 +420,10 @@ public static class Scenes
         ui.arrow4 = Obj("Arrow4", tutorial, false);
         NewButton(tutorial, "PowerUpTutorialOkButton", "OK").On(ui, "HidePowerUpTutorial");
 
-        GameObject complete = Popup("CompleteAllLevelPopup");
+        // Over the map; its OK (CompleteAllLevel) goes back a page, which closes it.
+        GameObject complete = Popup("CompleteAllLevelPopup", true);
         ui.CompletetAllLevelPopUp = complete;
-        NewText(complete, "CompleteAllLevelText", "Congratulations! New levels coming soon!!!");
+        NewText(complete, "CompleteAllLevelText", "Complete all the levels of this map to open the next one!");
         NewButton(complete, "CompleteAllLevelsButton", "OK").gameObject.AddComponent<CompleteAllLevel>();
         CloseButton(complete, "CompleteAllLevelCloseButton");
 
@@ -441,8 +442,9 @@ public static class Scenes
         NewText(notEnoughMenu, "NotEnoughStarsLevelMenuText", "Not enough stars!");
         CloseButton(notEnoughMenu, "NotEnoughStarsLevelMenuCloseButton");
 
-        // Shown when a booster is used on the wrong chip (UIServer.EnablePopUp by this name).
-        GameObject wrongChip = Popup("NotProperFruitPopup");
+        // Shown when a booster is used on the wrong chip (UIServer.EnablePopUp by this name); the
+        // booster's page closing (Cancel, OK) closes it too.
+        GameObject wrongChip = Popup("NotProperFruitPopup", true);
         NewText(wrongChip, "NotProperFruitText", "Choose another candy!");
     }
 
@@ -678,8 +680,11 @@ public static class Scenes
         direction.content = content;
         direction.arrow = Sprites("Arrow", 2);
 
+        // The bar at the map's right edge folds away with its button and comes back with the tab.
         ExtremRightHide right = map.AddComponent<ExtremRightHide>();
         right.ERB = Obj(name + "RightBar", map);
+        NewButton(right.ERB, name + "RightBarHideButton", ">").On(right, "HideBar");
+        NewButton(map, name + "RightBarShowButton", "<").On(right, "ShowBar");
         map.AddComponent<VideoAdsCounter>();
         if (first > 1)
         {
@@ -792,6 +797,7 @@ public static class Scenes
         // The boosters: each opens its panel (Shake acts at once), with its count.
         GameObject boosters = Obj("Boosters", field);
         boosters.AddComponent<GridLayoutGroup>();
+        boosters.AddComponent<CanvasGroup>();
         boosters.AddComponent<BoosterList>();
         Button cut = BoosterButtonOn(boosters, "CutButton", "cut", new[] { "BoosterCut" });
         Button colour = BoosterButtonOn(boosters, "ColorChangerButton", "colorchanger", new[] { "ColorChanger" });
@@ -806,7 +812,9 @@ public static class Scenes
         // The tutorial's instruction and the bar it covers.
         tutorialManager.tutorialInstrObj = Obj("TutorialInstruction", field, false);
         tutorialManager.tutorialInstrTxt = NewText(tutorialManager.tutorialInstrObj, "TutorialText");
+        // It covers the booster bar while a move is taught.
         tutorialManager.disableFieldTopBar = Obj("DisableFieldTopBar", field, false);
+        tutorialManager.disableFieldTopBar.AddComponent<ClickBlocker>().covered = boosters.GetComponent<CanvasGroup>();
         GameObject hand = Obj("TutorialHand");
         hand.AddComponent<SpriteRenderer>().sprite = Sprite("Hand");
         tutorialManager.handObj = Engine.MakePrefab(hand);
@@ -994,7 +1002,7 @@ public static class Scenes
         storeAnimation.AddClip(new AnimationClip { length = 0.3f }, "StoreOut");
         storeManager.storeCanvasGroup = store.GetComponent<CanvasGroup>();
         NewText(store, "StoreTitle", "STORE");
-        storeManager.Gold = NewText(store, "StoreGold");
+        storeManager.Gold = UpadteCoins(store, "StoreGold").GetComponent<Text>();
         storeManager.iapProgressBar = Obj("IAPProgressBar", store, false);
         storeManager.testDebug = NewText(Obj("StoreDebug", store, false), "StoreDebugText");
         store.AddComponent<RecordAssetCount>();
@@ -1034,11 +1042,12 @@ public static class Scenes
             count.labelField = fieldLabel;
         }
 
-        // A badge on the smasher while the player holds many of them.
+        // A badge on the smasher while the player holds many of them; buying smashers refreshes it.
         ItemMask mask = Obj("SmasherBadge", items).AddComponent<ItemMask>();
         mask.itemID = "cut";
         mask.value = 10;
         Obj("SmasherBadgeIcon", mask.gameObject, false);
+        items.transform.Find("StoreItem1").GetComponent<Button>().On(mask, "Refresh");
 
         // Coin packs through billing (answered unpaid here): IAP products 0-7.
         string[] packs = { "300 coins", "700 coins", "1000 coins", "1500 coins", "4000 coins", "18000 coins", "50000 coins", "Lives refill" };
@@ -1183,7 +1192,8 @@ public static class Scenes
             details.achievementType = (DisplayParticularDetails.achievement)(i - 1);
             details.achievementImages = Sprite(n + "_Done");
             details.lockedImage = Sprite("Locked");
-            details.images = Sprites("AchievementState", 2);
+            // The same done and locked panel backgrounds as the list's.
+            details.images = all.images;
             details.title = NewText(panel, n + "_Title");
             details.content = NewText(panel, n + "_Content");
             details.reward = NewText(panel, n + "_Reward", "Reward");
