@@ -20,6 +20,10 @@ public class Chip : MonoBehaviour
 	public string chipType = "SimpleChip";
 	public SlotForChip parentSlot;
 	public bool destroing = false;
+	/// <summary>
+	/// The session's eventCount when a bomb was made; such a bomb stays on the board in that event.
+	/// </summary>
+	public int birth = -1;
 
 	bool mMove;
 

@@ -155,6 +155,7 @@ public class FieldAssistant : MonoBehaviour
 		GameObject o = NewChipObject (powerup.ToString (), position, powerup == Powerup.VertBomb ? vertBombSprite : simpleBombSprite);
 		Chip chip = o.AddComponent<Chip> ();
 		chip.id = id;
+		chip.birth = SessionAssistant.main.eventCount;
 		// The bomb behaviour sets chipType in its Awake.
 		if (powerup == Powerup.VertBomb)
 			o.AddComponent<VertBomb> ();

@@ -338,6 +338,12 @@ public class SessionAssistant : MonoBehaviour
 		int[,] ids;
 		int[,] kinds;
 		Snapshot (out ids, out kinds);
+		// A bomb made in this event refuses to go off, so it makes no line until the next swap;
+		// a line of such bombs would otherwise be matched again every frame.
+		for (int x = 0; x < ids.GetLength (0); x++)
+			for (int y = 0; y < ids.GetLength (1); y++)
+				if (kinds [x, y] != 0 && FieldAssistant.main.GetSlot (x, y).GetChip ().birth == eventCount)
+					ids [x, y] = -1;
 		List<List<int>> groups = FindGroups (ids);
 		if (groups.Count == 0)
 			return false;

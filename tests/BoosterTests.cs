@@ -126,6 +126,22 @@ public class BoosterTests : GameTest
 	}
 
 	[Fact]
+	public void ALineOfBombsMadeInTheSameSwapWaitsForTheNextOne ()
+	{
+		Level (1);
+		SetBoard (Known);
+		int score = SessionAssistant.main.score;
+		for (int y = 0; y < 3; y++) {
+			Chip (0, y).id = 3;
+			FieldAssistant.main.AddPowerup (0, y, Powerup.VertBomb);
+		}
+		Do ("wait 2");
+		Assert.Equal (score, SessionAssistant.main.score);
+		Assert.All (Enumerable.Range (0, 3), y => Assert.Equal ("VertBomb", Chip (0, y).chipType));
+		Assert.True (SessionAssistant.main.CanIWait ());
+	}
+
+	[Fact]
 	public void ColumnBombClearsItsColumnBreaksItsJelliesAndCounts ()
 	{
 		DataManager.instance.AddLevelCompleted (6);
