@@ -1,14 +1,12 @@
 // Stands in for Unity's Android Java bridge (AndroidJavaObject/AndroidJavaClass). There is no JVM
 // here: calls are logged and do nothing else; object-returning calls give a stand-in object.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         protected readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
         }
@@ -16,10 +14,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Debug.Log("[AndroidJava] " + className + "." + methodName + "(" + args.Length + " args)");
-        }
-
-        public void Dispose()
-        {
         }
     }
 

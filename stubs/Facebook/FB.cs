@@ -18,25 +18,13 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init()
         {
             IsInitialized = true;
             Debug.Log("[Facebook] Init");
-            if (onInitComplete != null)
-                NextFrame.Call(() => onInitComplete());
-        }
-
-        public static void ActivateApp()
-        {
-            Debug.Log("[Facebook] ActivateApp");
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
-        {
-            LogIn(permissions, callback);
-        }
-
-        public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             LogIn(permissions, callback);
         }
@@ -52,7 +40,7 @@ namespace Facebook.Unity
                 if (FacebookAccount.LoginSucceeds)
                 {
                     DateTime expires = DateTime.UtcNow.AddDays(60);
-                    token = new AccessToken(FacebookAccount.IssueToken(FacebookAccount.Player.Id), FacebookAccount.Player.Id, expires, granted);
+                    token = new AccessToken(FacebookAccount.IssueToken(FacebookAccount.Player.Id), FacebookAccount.Player.Id);
                     AccessToken.CurrentAccessToken = token;
                     IsLoggedIn = true;
                     answer["access_token"] = token.TokenString;
@@ -68,7 +56,7 @@ namespace Facebook.Unity
                     Debug.Log("[Facebook] login cancelled");
                 }
                 if (callback != null)
-                    callback(new FacebookResult(answer, token));
+                    callback(new FacebookResult(answer));
             });
         }
 
@@ -84,18 +72,10 @@ namespace Facebook.Unity
             Share("ShareLink", contentURL, contentTitle, contentDescription, callback);
         }
 
-        public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
-        {
-            Share("FeedShare", link, linkName, linkDescription, callback);
-        }
-
         static void Share(string kind, Uri link, string title, string description, FacebookDelegate<IShareResult> callback)
         {
             FacebookShare share = new FacebookShare();
-            share.Kind = kind;
             share.Link = link == null ? null : link.ToString();
-            share.Title = title;
-            share.Description = description;
             share.PostId = FacebookAccount.Player.Id + "_" + FacebookAccount.NewId();
             FacebookAccount.Shares.Add(share);
             Debug.Log("[Facebook] " + kind + " " + share.Link + " \"" + title + "\" \"" + description + "\"");
@@ -106,21 +86,21 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<string> to, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, actionType, objectId, to, data, title, callback);
+            SendRequest(message, actionType, to, data, title, callback);
         }
 
         public static void AppRequest(string message, OGActionType actionType, string objectId, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, actionType, objectId, null, data, title, callback);
+            SendRequest(message, actionType, null, data, title, callback);
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
-            SendRequest(message, null, null, to, data, title, callback);
+            SendRequest(message, null, to, data, title, callback);
         }
 
         /// <summary>With no recipients given, the friend picker is taken to choose every friend.</summary>
-        static void SendRequest(string message, OGActionType? actionType, string objectId, IEnumerable<string> to, string data, string title, FacebookDelegate<IAppRequestResult> callback)
+        static void SendRequest(string message, OGActionType? actionType, IEnumerable<string> to, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             Dictionary<string, object> answer = new Dictionary<string, object>();
             if (!IsLoggedIn)
@@ -140,8 +120,6 @@ namespace Facebook.Unity
                     request.To.Add(friend.Id);
             request.Message = message;
             request.Data = data;
-            request.Title = title;
-            request.ObjectId = objectId;
             request.ActionType = actionType;
             FacebookAccount.SentRequests.Add(request);
             Debug.Log("[Facebook] AppRequest " + request.Id + " " + (actionType.HasValue ? actionType.Value.ToString() : "invite")
@@ -151,7 +129,7 @@ namespace Facebook.Unity
             Answer(callback, answer);
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             object answer = Graph(query, method);
             Debug.Log("[Facebook] API " + method + " " + query);
@@ -221,16 +199,8 @@ namespace Facebook.Unity
             }
 
             FacebookUser user = FacebookAccount.FindUser(userId);
-            if (user == null || method != HttpMethod.GET || parts.Length > 2)
+            if (user == null || method != HttpMethod.GET || parts.Length > 1)
                 return Error("Unsupported " + method + " request: " + query);
-            if (parts.Length == 2)
-            {
-                if (parts[1] == "friends" && user == FacebookAccount.Player)
-                    return FriendsEdge(fields);
-                if (parts[1] == "apprequests" && user == FacebookAccount.Player)
-                    return RequestsEdge();
-                return Error("Unsupported get request: " + query);
-            }
             return UserObject(user, fields ?? "id,name");
         }
 
@@ -247,15 +217,6 @@ namespace Facebook.Unity
                         break;
                     case "name":
                         obj["name"] = user.Name;
-                        break;
-                    case "first_name":
-                        obj["first_name"] = user.Name.Split(' ')[0];
-                        break;
-                    case "last_name":
-                        obj["last_name"] = user.Name.Substring(user.Name.IndexOf(' ') + 1);
-                        break;
-                    case "picture":
-                        obj["picture"] = Picture(user);
                         break;
                     case "friends":
                         if (user == FacebookAccount.Player)
@@ -310,16 +271,6 @@ namespace Facebook.Unity
             Dictionary<string, object> edge = new Dictionary<string, object>();
             edge["data"] = data;
             return edge;
-        }
-
-        static Dictionary<string, object> Picture(FacebookUser user)
-        {
-            Dictionary<string, object> picture = new Dictionary<string, object>();
-            picture["url"] = "https://graph.facebook.com/" + user.Id + "/picture?type=normal";
-            picture["is_silhouette"] = false;
-            Dictionary<string, object> wrap = new Dictionary<string, object>();
-            wrap["data"] = picture;
-            return wrap;
         }
 
         /// <summary>Splits "id,name,friends.limit(10){id,name}" at the commas outside brackets.</summary>

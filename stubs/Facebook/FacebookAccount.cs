@@ -28,18 +28,13 @@ namespace Facebook.Unity
         public List<string> To = new List<string>();
         public string Message;
         public string Data;
-        public string Title;
-        public string ObjectId;
         public OGActionType? ActionType;
         public DateTime CreatedTime = DateTime.UtcNow;
     }
 
     public class FacebookShare
     {
-        public string Kind;         // "ShareLink" or "FeedShare"
         public string Link;
-        public string Title;
-        public string Description;
         public string PostId;
     }
 

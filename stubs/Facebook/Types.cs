@@ -5,24 +5,18 @@ using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
-
-    public delegate void HideUnityDelegate(bool isUnityShown);
-
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public enum HttpMethod
     {
         GET,
-        POST,
         DELETE
     }
 
     public enum OGActionType
     {
         SEND,
-        ASKFOR,
-        TURN
+        ASKFOR
     }
 
     public class AccessToken
@@ -31,47 +25,36 @@ namespace Facebook.Unity
 
         public string TokenString { get; private set; }
         public string UserId { get; private set; }
-        public DateTime ExpirationTime { get; private set; }
-        public IEnumerable<string> Permissions { get; private set; }
-        public DateTime? LastRefresh { get; private set; }
 
-        internal AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        internal AccessToken(string tokenString, string userId)
         {
             TokenString = tokenString;
             UserId = userId;
-            ExpirationTime = expirationTime;
-            Permissions = permissions;
-            LastRefresh = DateTime.Now;
         }
     }
 
     public interface IResult
     {
         string Error { get; }
-        IDictionary<string, object> ResultDictionary { get; }
         string RawResult { get; }
         bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
     {
-        IList<object> ResultList { get; }
     }
 
     public interface IShareResult : IResult
     {
-        string PostId { get; }
     }
 
     public interface IAppRequestResult : IResult
     {
         string RequestID { get; }
-        IEnumerable<string> To { get; }
     }
 
     /// <summary>One result class for every call: the raw JSON and what the SDK reads out of it.</summary>
@@ -81,19 +64,13 @@ namespace Facebook.Unity
         public IDictionary<string, object> ResultDictionary { get; private set; }
         public string RawResult { get; private set; }
         public bool Cancelled { get; private set; }
-        public AccessToken AccessToken { get; private set; }
-        public IList<object> ResultList { get; private set; }
-        public string PostId { get; private set; }
         public string RequestID { get; private set; }
-        public IEnumerable<string> To { get; private set; }
 
-        public FacebookResult(object answer, AccessToken token = null)
+        public FacebookResult(object answer)
         {
             RawResult = global::MiniJSON.Json.Serialize(answer);
             object parsed = global::MiniJSON.Json.Deserialize(RawResult);
             ResultDictionary = parsed as IDictionary<string, object>;
-            ResultList = parsed as IList<object>;
-            AccessToken = token;
             if (ResultDictionary == null)
                 return;
             object value;
@@ -104,12 +81,8 @@ namespace Facebook.Unity
                 IDictionary<string, object> error = value as IDictionary<string, object>;
                 Error = error != null && error.ContainsKey("message") ? (string)error["message"] : Convert.ToString(value);
             }
-            if (ResultDictionary.TryGetValue("postId", out value))
-                PostId = (string)value;
             if (ResultDictionary.TryGetValue("request", out value))
                 RequestID = (string)value;
-            if (ResultDictionary.TryGetValue("to", out value) && value is string)
-                To = ((string)value).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
     }
 }

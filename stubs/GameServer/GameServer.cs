@@ -22,7 +22,6 @@ namespace GameServerStub
         {
             public int Id;
             public string FbId;
-            public string Name;
             public string AccessToken;
             public Dictionary<int, int> Scores = new Dictionary<int, int>();
         }
@@ -41,21 +40,19 @@ namespace GameServerStub
         TcpListener listener;
         int port;
 
-        public string BaseUrl { get; private set; }
-
         /// <summary>Listens on a free port of 127.0.0.1; returns "http://127.0.0.1:PORT/".</summary>
         public string Start()
         {
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            BaseUrl = "http://127.0.0.1:" + port + "/";
+            string baseUrl = "http://127.0.0.1:" + port + "/";
             TcpListener l = listener;
             Thread thread = new Thread(() => AcceptLoop(l));
             thread.IsBackground = true;
             thread.Name = "GameServer";
             thread.Start();
-            return BaseUrl;
+            return baseUrl;
         }
 
         public void Stop()
@@ -260,7 +257,7 @@ namespace GameServerStub
         {
             string methodName = Get(q, "methodName");
             if (methodName == "user.login")
-                return Login(Get(q, "name"), Get(q, "facebookAccessToken"));
+                return Login(Get(q, "facebookAccessToken"));
 
             User user = Authorised(Get(q, "userId"), Get(q, "accessToken"));
             if (methodName != "score.save" && methodName != "leaderboard.get" && methodName != "user.friendLevelSearch"
@@ -291,14 +288,12 @@ namespace GameServerStub
             }
         }
 
-        Dictionary<string, object> Login(string name, string facebookAccessToken)
+        Dictionary<string, object> Login(string facebookAccessToken)
         {
             string fbId = FacebookAccount.UserIdForToken(facebookAccessToken);
             if (fbId == null)
                 return Answer(0, "Invalid facebookAccessToken");
             User user = UserByFbId(fbId, true);
-            if (!string.IsNullOrEmpty(name))
-                user.Name = name;
             user.AccessToken = Guid.NewGuid().ToString("N");
             Dictionary<string, object> msg = new Dictionary<string, object>();
             msg["user_id"] = user.Id;

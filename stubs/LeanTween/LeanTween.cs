@@ -8,7 +8,6 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-    notUsed,
     linear,
     easeInOutSine,
     easeOutBounce

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public override string ToString() => text;
     }
 
     public static class Resources
@@ -40,7 +39,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Log(message == null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => Engine.Log("[Warning] " + message);
         public static void LogError(object message) => Engine.Log("[Error] " + message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }

@@ -29,7 +29,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
     }
 
     public sealed class Coroutine : YieldInstruction

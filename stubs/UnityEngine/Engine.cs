@@ -26,7 +26,7 @@ namespace UnityEngine
         static AsyncOperation pendingOperation;
         internal static bool inFrame, pastEndOfFrame;
 
-        /// <summary>Every Debug.Log/LogWarning/LogError line (also printed to stdout unless Quiet).</summary>
+        /// <summary>Every Debug.Log/LogError line (also printed to stdout unless Quiet).</summary>
         public static event Action<string> Logged;
         public static bool Quiet;
         /// <summary>Exceptions thrown by scripts that the loop logged (lifecycle calls, coroutines, Invoke, SendMessage, UnityEvent listeners).</summary>
@@ -90,7 +90,7 @@ namespace UnityEngine
                     int index = pendingScene.Value; AsyncOperation op = pendingOperation;
                     pendingScene = null; pendingOperation = null;
                     LoadScene(index);
-                    op.progress = 1f; op.isDone = true;
+                    op.isDone = true;
                 }
                 RunDestroys();
                 Input.EndFrame();
@@ -100,13 +100,6 @@ namespace UnityEngine
                 Coroutines.Prune();
             }
             finally { inFrame = false; pastEndOfFrame = false; }
-        }
-
-        /// <summary>Frames until that much unscaled time has passed (at least one).</summary>
-        public static void Run(float seconds)
-        {
-            int n = Math.Max(1, (int)Math.Ceiling(seconds / FrameStep - 1e-4));
-            for (int i = 0; i < n; i++) Frame();
         }
 
         /// <summary>For tests: destroys every object (OnDisable/OnDestroy), clears all queues, time, input,

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument = null)
             => persistent.Add(new PersistentCall { target = target, method = methodName, argument = argument });
 
-        public int GetPersistentEventCount() => persistent.Count;
-
         protected void InvokePersistent(object dynamicArgument)
         {
             foreach (PersistentCall call in persistent.ToArray())
@@ -64,8 +62,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         /// <summary>Persistent calls, then listeners; an exception in one is logged and the others still run.</summary>
         public void Invoke()
         {
@@ -80,8 +76,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);

@@ -15,13 +15,7 @@ namespace UnityEngine
         internal long serial;
         Transform trans;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        /// <summary>Every Transform here is a RectTransform, so the listed component types only add what is not a Transform.</summary>
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-        }
         internal GameObject(string name, bool cloning)
         {
             this.name = name;
@@ -33,7 +27,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public Transform transform => trans;
-        public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy
         {
@@ -57,8 +50,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return trans;
             foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = AddComponentRaw(type);
             Engine.Created(c);
             return c;

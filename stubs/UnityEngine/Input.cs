@@ -3,12 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None = 0, Escape = 27 }
+    public enum TouchPhase { Began, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -28,7 +27,6 @@ namespace UnityEngine
         /// <summary>Always 0: the host drives the mouse only.</summary>
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
-        public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keys.Contains(key);
 
         // ---- host-facing: each call queues one input frame ----
@@ -38,10 +36,8 @@ namespace UnityEngine
         public static void Drag(Vector3 pos) => queue.Enqueue((Kind.Drag, pos, KeyCode.None));
         /// <summary>Next free frame: GetMouseButtonUp true at pos; the button is no longer held.</summary>
         public static void Release(Vector3 pos) => queue.Enqueue((Kind.Release, pos, KeyCode.None));
-        /// <summary>Next free frame: GetKeyDown and GetKeyUp true for the key.</summary>
+        /// <summary>Next free frame: GetKeyUp true for the key.</summary>
         public static void PressKey(KeyCode key) => queue.Enqueue((Kind.Key, mousePosition, key));
-        /// <summary>Input frames not applied yet.</summary>
-        public static int QueuedFrames => queue.Count;
 
         internal static void BeginFrame()
         {

@@ -15,10 +15,8 @@ namespace UnityEngine
     {
         double baseTime, since;
         bool on;
-        internal AnimationState(string name, float length) { this.name = name; this.length = length; }
-        public string name { get; }
+        internal AnimationState(float length) { this.length = length; }
         public float length { get; }
-        public float speed { get; set; } = 1f;
         public bool enabled
         {
             get => on;
@@ -26,10 +24,9 @@ namespace UnityEngine
         }
         public float time
         {
-            get => (float)(on ? baseTime + (Time.timeD - since) * speed : baseTime);
+            get => (float)(on ? baseTime + (Time.timeD - since) : baseTime);
             set { baseTime = value; since = Time.timeD; }
         }
-        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
     }
 
     /// <summary>Clips are placeholders: any name plays, for its AddClip length or DefaultClipLength seconds; isPlaying until then.</summary>
@@ -37,7 +34,6 @@ namespace UnityEngine
     {
         /// <summary>Host-facing: the length of a clip nobody gave (seconds).</summary>
         public static float DefaultClipLength = 1f;
-        public AnimationClip clip { get; set; }
         [NonSerialized] Dictionary<string, AnimationState> states;
         [NonSerialized] Dictionary<string, float> lengths;
 
@@ -48,14 +44,14 @@ namespace UnityEngine
                 states ??= new Dictionary<string, AnimationState>();
                 if (!states.TryGetValue(name, out AnimationState s))
                 {
-                    float length = lengths != null && lengths.TryGetValue(name, out float l) ? l : clip != null && clip.name == name ? clip.length : DefaultClipLength;
-                    states[name] = s = new AnimationState(name, length);
+                    float length = lengths != null && lengths.TryGetValue(name, out float l) ? l : DefaultClipLength;
+                    states[name] = s = new AnimationState(length);
                 }
                 return s;
             }
         }
         public void AddClip(AnimationClip clip, string newName) { (lengths ??= new Dictionary<string, float>())[newName] = clip.length; states?.Remove(newName); }
-        public bool Play() => Play(clip != null ? clip.name : "");
+        public bool Play() => Play("");
         public bool Play(string animation)
         {
             foreach (AnimationState s in AllStates()) s.enabled = false;
@@ -72,14 +68,13 @@ namespace UnityEngine
         IEnumerable<AnimationState> AllStates() => states == null ? Enumerable.Empty<AnimationState>() : states.Values.ToArray();
     }
 
-    /// <summary>Records what it is asked to play; no state machine.</summary>
+    /// <summary>Plays nothing; no state machine.</summary>
     public sealed class Animator : Behaviour
     {
-        [NonSerialized] public readonly List<string> played = new List<string>();
-        public void Play(string stateName) => played.Add(stateName);
+        public void Play(string stateName) { }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
+    public enum TextureFormat { DXT1 = 10 }
 
     public class Texture2D : Object
     {
@@ -91,37 +86,25 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-            => new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+            => new Sprite { rect = rect, name = texture != null ? texture.name : "" };
     }
 
     public class SpriteRenderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
         public string sortingLayerName { get; set; } = "Default";
     }
 
-    public class BoxCollider2D : Behaviour
-    {
-        public Vector2 size { get; set; } = Vector2.one;
-    }
+    public class BoxCollider2D : Behaviour { }
 
     public class AudioClip : Object { }
 
     /// <summary>Plays nothing; keeps its settings.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
-        float vol = 1f;
-        public void Play() { }
-        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

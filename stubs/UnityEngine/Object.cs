@@ -48,19 +48,12 @@ namespace UnityEngine
             return found.ToArray();
         }
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
         // ---- Instantiate: deep copy of a GameObject hierarchy ----
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, (position, rotation));
 
-        static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3 pos, Quaternion rot)? placement)
+        static Object Clone(Object original, (Vector3 pos, Quaternion rot)? placement)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -79,11 +72,6 @@ namespace UnityEngine
             Transform t = clone.transform;
             if (placement.HasValue) { t.position = placement.Value.pos; t.rotation = placement.Value.rot; }
             else { t.position = source.transform.position; t.rotation = source.transform.rotation; }
-            if (parent != null)
-            {
-                if (placement.HasValue || worldSpace) t.SetParent(parent, true);
-                else { t.SetParent(parent, false); t.localPosition = source.transform.localPosition; t.localRotation = source.transform.localRotation; }
-            }
             Engine.Created(clone, created);
             return map[original];
         }
@@ -92,7 +80,6 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, true);
             go.activeSelfFlag = src.activeSelfFlag;
-            go.tag = src.tag;
             map[src] = go;
             Transform st = src.transform, t = go.transform;
             t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
         public static float realtimeSinceStartup => (float)unscaledD;
         public static int frameCount { get; private set; }

@@ -69,13 +69,7 @@ namespace UnityEngine.UI
         public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
     }
 
-    public class Slider : Selectable
-    {
-        float current;
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
-        public float value { get => current; set => current = Math.Max(minValue, Math.Min(maxValue, value)); }
-    }
+    public class Slider : Selectable { }
 
     public class ScrollRect : MonoBehaviour
     {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly List<WWW> pending = new List<WWW>();
         /// <summary>How long a frame waits at most for requests begun before it (see Engine.Frame).</summary>
@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = Task.Run(() => Fetch(url));
             lock (pending) pending.Add(this);
         }
@@ -37,16 +36,13 @@ namespace UnityEngine
             finally { done = true; }
         }
 
-        public string url { get; }
         public bool isDone => done;
-        public byte[] bytes => done ? data : null;
         public string text => done && data != null ? Encoding.UTF8.GetString(data) : "";
         /// <summary>Null on success; the failure or "code reason" on a non-success status.</summary>
         public string error => done ? failure : null;
         public override bool keepWaiting => !done;
         /// <summary>No images here: the texture keeps its size.</summary>
         public void LoadImageIntoTexture(Texture2D texture) { }
-        public void Dispose() { }
 
         public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");
         public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s.Replace('+', ' '));
