@@ -426,7 +426,7 @@ public class Commands
 
     /// <summary>
     /// The board, rows from the top (y = height-1) down: each slot as its chip id, a bomb as a letter
-    /// (B SimpleBomb, V VertBomb, H HorBomb, C ColorBomb) before the id, "j" when a jelly is under it,
+    /// (B SimpleBomb, V VertBomb) before the id, "j" when a jelly is under it,
     /// "-" for a slot without a chip and "." where there is no slot.
     /// </summary>
     public static string Board()
@@ -522,8 +522,6 @@ public static class BoardPrinter
             {
             case "VertBomb": prefix = "V"; break;
             case "SimpleBomb": prefix = "B"; break;
-            case "HorBomb": prefix = "H"; break;
-            case "ColorBomb": prefix = "C"; break;
             default: prefix = ""; break;
             }
             s = prefix + chip.id;

@@ -9,9 +9,6 @@ using UnityEngine.UI;
 
 public static class SceneKit
 {
-    /// <summary>Every placeholder Fill made, as "Component.field (Type)" (for a look at what no one wired).</summary>
-    public static readonly List<string> Placeholders = new List<string>();
-
     /// <summary>A new GameObject under parent (a root when null); inactive when active is false.</summary>
     public static GameObject Obj(string name, GameObject parent = null, bool active = true)
     {
@@ -105,10 +102,7 @@ public static class SceneKit
                         continue;
                     UnityEngine.Object ph = Placeholder(ft, f.Name, c.gameObject);
                     if (ph != null)
-                    {
                         f.SetValue(c, ph);
-                        Placeholders.Add(c.GetType().Name + "." + f.Name + " (" + ft.Name + ")");
-                    }
                     continue;
                 }
                 if (v != null)

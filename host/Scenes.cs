@@ -507,7 +507,7 @@ public static class Scenes
         return Add<UpadteCoins>(parent, name);
     }
 
-    /// <summary>The lives label (LifeCounter) with its buy-lives button.</summary>
+    /// <summary>The lives label (LifeCounter).</summary>
     static void LifeCounterOn(GameObject parent, string name)
     {
         GameObject go = Obj(name, parent);

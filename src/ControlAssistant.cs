@@ -39,7 +39,7 @@ public class ControlAssistant : MonoBehaviour
 
 		if (pressedChip != null && (Input.GetMouseButton (0) || Input.GetMouseButtonUp (0))) {
 			Slot from = pressedChip.parentSlot != null ? pressedChip.parentSlot.slot : null;
-			Vector3 delta = Input.mousePosition - (from != null ? from.transform.position : pressedChip.transform.position);
+			Vector3 delta = from != null ? Input.mousePosition - from.transform.position : Vector3.zero;
 			if (from != null && Mathf.Max (Mathf.Abs (delta.x), Mathf.Abs (delta.y)) > 0.5f) {
 				int dx = 0;
 				int dy = 0;

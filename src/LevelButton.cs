@@ -59,9 +59,9 @@ public class LevelButton : MonoBehaviour
 
 		LevelProfile.main = profile;
 		UIServer.main.DisplayLevelDescription ();
-		LevelDescriptionLogic.instance.SaveLevel (this);
-
 		LevelDescriptionLogic description = LevelDescriptionLogic.instance;
+		description.SaveLevel (this);
+
 		int bestScore = DataManager.instance.ReturnInt (DataManager.TypeOfData.LevelData, profile.level);
 		if (bestScore > 0) {
 			description.ShowBestScore (bestScore);

@@ -331,7 +331,8 @@ public class SessionAssistant : MonoBehaviour
 
 	/// <summary>
 	/// Clears every line of three or more on the board. A group of four leaves a VertBomb, of five
-	/// or more a SimpleBomb, on the swapped slot when it is in the group.
+	/// or more a SimpleBomb, on the swapped slot when it is in the group, else on a plain chip of
+	/// the group from its middle on.
 	/// </summary>
 	bool Matching ()
 	{

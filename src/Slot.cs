@@ -11,11 +11,6 @@ public class Slot : MonoBehaviour
 
 	SlotForChip slotForChip;
 
-	void Awake ()
-	{
-		slotForChip = GetComponent<SlotForChip> ();
-	}
-
 	/// <summary>
 	/// The chip standing on this slot, or null.
 	/// </summary>

@@ -7,10 +7,4 @@ public class SlotForChip : MonoBehaviour
 {
 	public Slot slot;
 	public Chip chip;
-
-	void Awake ()
-	{
-		if (slot == null)
-			slot = GetComponent<Slot> ();
-	}
 }
