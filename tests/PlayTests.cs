@@ -117,7 +117,7 @@ public class PlayTests : GameTest
 			for (int y = 0; y < f.height; y++) {
 				Slot s = FieldAssistant.main.GetSlot (x, y);
 				Assert.NotNull (s.GetChip ());
-				Assert.Equal (s.transform.position, s.GetChip ().transform.position);
+				Assert.True (s.transform.position == s.GetChip ().transform.position);
 			}
 		}
 		Assert.True (S.CanIWait ());

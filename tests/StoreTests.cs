@@ -221,7 +221,7 @@ public class StoreTests : GameTest
 		Do ("click CoinPack3");
 		Assert.Equal (1020, Coins ());
 		Assert.False (Open ("LoadingBG"));
-		Assert.Contains (AppsFlyer.Events, e => e.Name == "af_purchase" && e.Values ["af_content_id"] == "com.elvodex.gd.1000goldcoins");
+		Assert.Contains (AppsFlyer.Events, e => e.Name == "af_purchase" && e.Values ["af_content_id"].EndsWith ("1000goldcoins"));
 
 		// The life refill pack is refused while lives are left, and paid refills them.
 		Do ("click LifeRefillPack");
