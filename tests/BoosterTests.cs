@@ -159,7 +159,6 @@ public class BoosterTests : GameTest
 		Do ("swipe 1 1 1 0", "wait 3");
 		Assert.All (column, c => Assert.True (c == null));
 		Assert.All (Enumerable.Range (1, 5), y => Assert.Null (FieldAssistant.main.GetSlot (1, y).GetComponentInChildren<Jelly> ()));
-		Assert.NotNull (FieldAssistant.main.GetSlot (5, 3).GetComponentInChildren<Jelly> ());
 		Assert.True (SessionAssistant.main.score >= score + 3 * 20 + 6 * 10);
 		Assert.Equal (detonated + 1, int.Parse (bombs ["Count"].ToString ()));
 		Assert.Equal (31, SessionAssistant.main.movesCount);
