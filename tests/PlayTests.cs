@@ -105,13 +105,21 @@ public class PlayTests : GameTest
 		return l + r >= 2 || d + u >= 2;
 	}
 
+	/// <summary>A long cascade of random refills may still run after a fixed wait.</summary>
+	void WaitStill ()
+	{
+		for (int i = 0; i < 10 && !S.CanIWait (); i++)
+			Do ("wait 1");
+	}
+
 	static int Jellies ()
 	{
 		return UnityEngine.Object.FindObjectsOfType (typeof(Jelly)).Length;
 	}
 
-	static void AssertFullAndStill ()
+	void AssertFullAndStill ()
 	{
+		WaitStill ();
 		LevelProfile f = FieldAssistant.main.field;
 		for (int x = 0; x < f.width; x++) {
 			for (int y = 0; y < f.height; y++) {
@@ -160,6 +168,8 @@ public class PlayTests : GameTest
 
 		SwipeAMove ();
 		Do ("wait 3");
+		WaitStill ();
+		Do ("wait 1");
 		Assert.Equal ("21", TextOf ("MoveCounter"));
 		Assert.True (S.score > 0);
 		Assert.Equal (S.score.ToString (), TextOf ("ScoreCounter"));
