@@ -339,19 +339,17 @@ public class SessionAssistant : MonoBehaviour
 		int[,] ids;
 		int[,] kinds;
 		Snapshot (out ids, out kinds);
-		// A bomb made in this event refuses to go off, so it makes no line until the next swap;
-		// a line of such bombs would otherwise be matched again every frame.
-		for (int x = 0; x < ids.GetLength (0); x++)
-			for (int y = 0; y < ids.GetLength (1); y++)
-				if (kinds [x, y] != 0 && FieldAssistant.main.GetSlot (x, y).GetChip ().birth == eventCount)
-					ids [x, y] = -1;
+		int w = ids.GetLength (0);
 		List<List<int>> groups = FindGroups (ids);
+		// A bomb made in this event refuses to go off, so a line of nothing but such bombs stays
+		// until the next swap; it would otherwise be matched again every frame.
+		groups.RemoveAll (g => g.TrueForAll (c => kinds [c % w, c / w] != 0 &&
+			FieldAssistant.main.GetSlot (c % w, c / w).GetChip ().birth == eventCount));
 		if (groups.Count == 0)
 			return false;
 
 		combo++;
 		AudioAssistant.Shot ("Match");
-		int w = ids.GetLength (0);
 		foreach (List<int> group in groups) {
 			int bombCell = -1;
 			if (group.Count >= 4) {

@@ -132,7 +132,7 @@ public class BoosterTests : GameTest
 		SetBoard (Known);
 		int score = SessionAssistant.main.score;
 		for (int y = 0; y < 3; y++) {
-			Chip (0, y).id = 3;
+			Chip (0, y).id = 0;
 			FieldAssistant.main.AddPowerup (0, y, Powerup.VertBomb);
 		}
 		Do ("wait 2");
