@@ -727,7 +727,7 @@ public class SessionAssistant : MonoBehaviour
 		int[,] ids = new int[w, h];
 		int[,] kinds = new int[w, h];
 		bool found = false;
-		for (int attempt = 0; attempt < 100 && !found; attempt++) {
+		for (int attempt = 0; attempt < 1000 && !found; attempt++) {
 			for (int i = chips.Count - 1; i > 0; i--) {
 				int j = Random.Range (0, i + 1);
 				Chip t = chips [i];
