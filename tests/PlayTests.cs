@@ -71,7 +71,15 @@ public class PlayTests : GameTest
 			S.timeLeft = 0.2f;
 		else
 			S.movesCount = 0;
-		Do ("wait 2");
+		Settle (2);
+	}
+
+	/// <summary>Waits for a cascade of random refills to end (it may chain for a while), then that many seconds.</summary>
+	void Settle (int seconds)
+	{
+		for (int i = 0; i < 15 && !S.isGameEnded && !S.CanIWait (); i++)
+			Do ("wait 1");
+		Do ("wait " + seconds);
 	}
 
 	static int[,] Ids ()
@@ -105,13 +113,6 @@ public class PlayTests : GameTest
 		return l + r >= 2 || d + u >= 2;
 	}
 
-	/// <summary>A long cascade of random refills may still run after a fixed wait.</summary>
-	void WaitStill ()
-	{
-		for (int i = 0; i < 10 && !S.CanIWait (); i++)
-			Do ("wait 1");
-	}
-
 	static int Jellies ()
 	{
 		return UnityEngine.Object.FindObjectsOfType (typeof(Jelly)).Length;
@@ -119,7 +120,7 @@ public class PlayTests : GameTest
 
 	void AssertFullAndStill ()
 	{
-		WaitStill ();
+		Settle (0);
 		LevelProfile f = FieldAssistant.main.field;
 		for (int x = 0; x < f.width; x++) {
 			for (int y = 0; y < f.height; y++) {
@@ -167,9 +168,7 @@ public class PlayTests : GameTest
 		Assert.Equal ("22", TextOf ("MoveCounter"));
 
 		SwipeAMove ();
-		Do ("wait 3");
-		WaitStill ();
-		Do ("wait 1");
+		Settle (1);
 		Assert.Equal ("21", TextOf ("MoveCounter"));
 		Assert.True (S.score > 0);
 		Assert.Equal (S.score.ToString (), TextOf ("ScoreCounter"));
@@ -184,7 +183,7 @@ public class PlayTests : GameTest
 		S.score = 12000;
 		S.movesCount = 1;
 		SwipeAMove ();
-		Do ("wait 3");
+		Settle (3);
 		Assert.True (Open ("WinPopup"));
 		int best = S.score;
 		Assert.Equal (best.ToString (), TextOf ("WinBestScore"));
@@ -217,7 +216,7 @@ public class PlayTests : GameTest
 		Assert.Equal (10, Coins ());
 		Assert.Equal (5, S.movesCount);
 		SwipeAMove ();
-		Do ("wait 3");
+		Settle (3);
 		Assert.Equal (4, S.movesCount);
 
 		RunOut ();
@@ -300,7 +299,7 @@ public class PlayTests : GameTest
 		int jellies = Jellies ();
 		SessionAssistant.Move hit = found.FirstOrDefault (f => f.solution != null && OnJelly (f.solution)) ?? found [0];
 		Swipe (hit.fromX, hit.fromY, hit.toX, hit.toY);
-		Do ("wait 3");
+		Settle (3);
 		Assert.Equal (31, S.movesCount);
 		Assert.True (S.score >= 60);
 		if (hit.solution != null && OnJelly (hit.solution))
