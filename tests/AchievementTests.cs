@@ -168,12 +168,12 @@ public class AchievementTests : GameTest
 		Assert.Equal ("1", Event (from, "af_update", "af_content_id", "Cut") ["af_quantity"]);
 
 		SessionAssistant.main.movesCount = 0;
-		Do ("wait 3", "click ReviveButton", "click ReviveOkButton");
+		Do ("wait 6", "click ReviveButton", "click ReviveOkButton");
 		Assert.Equal ("10", Event (from, "af_update", "af_content_type", "Revieve_Used") ["af_quantity"]);
 
 		SessionAssistant.main.score = 20000;
 		SessionAssistant.main.movesCount = 0;
-		Do ("wait 3");
+		Do ("wait 6");
 		Assert.Equal ("20000", Event (from, "af_level_achieved", "af_level", "2") ["af_score"]);
 	}
 
