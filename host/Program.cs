@@ -144,10 +144,10 @@ public class Commands
             switch (command)
             {
             case "click":
-                if (parts.Length < 2)
-                    output.AppendLine("usage: click <object> [method [arg]]");
+                if (parts.Length != 2)
+                    output.AppendLine("usage: click <object>");
                 else
-                    output.Append(Click(parts[1], parts.Length > 2 ? parts[2] : null, parts.Length > 3 ? string.Join(" ", parts.Skip(3)) : null));
+                    output.Append(Click(parts[1]));
                 break;
             case "tap":
                 if (parts.Length < 3)
@@ -290,22 +290,13 @@ public class Commands
         return found.Where(g => g.activeInHierarchy).Concat(found.Where(g => !g.activeInHierarchy)).ToList();
     }
 
-    /// <summary>A button press on the object, or SendMessage(method, arg) to it.</summary>
-    public string Click(string name, string method = null, string arg = null)
+    /// <summary>A press of the Button or Toggle on the object, as a player's tap on it.</summary>
+    public string Click(string name)
     {
         GameObject go = Find(name);
         if (go == null)
             return "click: no object named " + name + "\n";
         string note = go.activeInHierarchy ? string.Empty : "click: " + name + " is not on screen (inactive)\n";
-        if (method != null)
-        {
-            object value = null;
-            int i;
-            if (arg != null)
-                value = int.TryParse(arg, out i) ? (object)i : arg;
-            go.SendMessage(method, value);
-            return note;
-        }
         if (!go.activeInHierarchy && (go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null))
             return "click: " + name + " is not on screen (inactive): not pressed\n";
         if (!ReceivesClicks(go) && (go.GetComponent<Button>() != null || go.GetComponent<Toggle>() != null))
@@ -324,7 +315,7 @@ public class Commands
             toggle.isOn = !toggle.isOn;
             return note;
         }
-        return note + "click: " + name + " has no Button or Toggle (give a method)\n";
+        return note + "click: " + name + " has no Button or Toggle\n";
     }
 
     /// <summary>False when a CanvasGroup above (up to one ignoring its parents) does not block

@@ -232,7 +232,9 @@ public class BoosterTests : GameTest
 		Level (1);
 		SetBoard (Known);
 		host.SettleSeconds = 0f;
-		Do ("click ShakeButton BoosterActivate", "click ShakeButton BoosterActivate");
+		Do ("click ShakeButton");
+		// A second press in the same frame, before the field stops taking presses.
+		Commands.Find ("ShakeButton").GetComponent<BoosterShake> ().BoosterActivate ();
 		Assert.Equal (3, Count ("shake"));
 		// The field's buttons let presses through until it is done.
 		Assert.Contains ("covered", Do ("click CutButton"));
