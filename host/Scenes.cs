@@ -21,9 +21,8 @@ public static class Scenes
     /// <summary>Popup roots of the main scene (for the host's listing of open popups).</summary>
     public static readonly List<GameObject> Popups = new List<GameObject>();
 
-    /// <summary>Page name to its CPanel object, and the level buttons by level number.</summary>
+    /// <summary>Page name to its CPanel object.</summary>
     public static readonly Dictionary<string, GameObject> Pages = new Dictionary<string, GameObject>();
-    public static readonly Dictionary<int, GameObject> LevelButtons = new Dictionary<int, GameObject>();
 
     /// <summary>Item index of the store's PurchasePowerups (1-9) to its price in coins.</summary>
     public static readonly int[] PowerupPrices = { 15, 25, 25, 30, 20, 25, 30, 5, 20 };
@@ -82,21 +81,18 @@ public static class Scenes
     static readonly List<string> pageNames = new List<string>();
     static readonly List<string> popupNames = new List<string>();
     static readonly Dictionary<string, Text> storeCounts = new Dictionary<string, Text>();
-    static List<LevelProfile> profiles;
 
     static void BuildMain()
     {
         Debug.Log("[host] scene 1: main");
         Popups.Clear();
         Pages.Clear();
-        LevelButtons.Clear();
         pageNames.Clear();
         popupNames.Clear();
         storeCounts.Clear();
         itemCounts.Clear();
         levelHub = null;
         mailNotification = null;
-        profiles = LoadProfiles();
 
         BuildManagers();
         BuildField();
@@ -110,25 +106,6 @@ public static class Scenes
 
         MainSceneBuilt = true;
         FramesSinceMain = 0;
-    }
-
-    /// <summary>The level designs baked into the level map: one LevelProfile a level, from the level data file.</summary>
-    static List<LevelProfile> LoadProfiles()
-    {
-        List<LevelProfile> list = new List<LevelProfile>();
-        TextAsset asset = Resources.Load("LevelDetails") as TextAsset;
-        if (asset == null)
-        {
-            Debug.LogError("[host] Resources/LevelDetails not found: level buttons get no profiles");
-            return list;
-        }
-        IDictionary data = MiniJSON.Json.Deserialize(asset.text) as IDictionary;
-        IList levels = data != null ? data["LevelDetails"] as IList : null;
-        if (levels == null)
-            return list;
-        foreach (object entry in levels)
-            list.Add(LevelProfile.FromData((IDictionary)entry));
-        return list;
     }
 
     // -------------------------------------------------------------------------------------
@@ -656,11 +633,8 @@ public static class Scenes
             go.AddComponent<Image>().sprite = Sprite("Level" + level);
             Button button = go.AddComponent<Button>();
             LevelButton lb = go.AddComponent<LevelButton>();
-            if (level - 1 < profiles.Count)
-                lb.profile = profiles[level - 1];
             button.On(lb, "OnClick");
             Fill(lb);
-            LevelButtons[level] = go;
 
             // Friends who reached this level, and the player's own marker on the next level.
             GameObject friends = Obj("FBFriends", go);
@@ -971,10 +945,7 @@ public static class Scenes
         NewButton(building, "BuildingOkButton", "OK").On(ui, "HideBuildingUnlocked");
     }
 
-    /// <summary>
-    /// The object the win and lose popups' Next and Retry buttons call: the level map's buttons of
-    /// the next level and of this one, clicked as the player would on the map.
-    /// </summary>
+    /// <summary>The game's LevelNavigation, which the win and lose popups' Next and Retry buttons call.</summary>
     static GameObject LevelButtonHub()
     {
         if (levelHub == null)
@@ -1216,38 +1187,5 @@ public static class Scenes
         arrow.On(reset, "SlideDownUP");
 
         NewButton(page, "AchievementsBackButton", "Back").On(ui, "ShowPage", "TitleScreen");
-    }
-}
-
-/// <summary>
-/// The win and lose popups' Next and Retry: clicks the level map's button of the next level (or of
-/// the level just played), which opens that level's description as on the map.
-/// </summary>
-public class LevelNavigation : MonoBehaviour
-{
-    public void NextLevel()
-    {
-        Open(LevelProfile.main != null ? LevelProfile.main.level + 1 : 1);
-    }
-
-    public void RetryLevel()
-    {
-        Open(LevelProfile.main != null ? LevelProfile.main.level : 1);
-    }
-
-    void Open(int level)
-    {
-        GameObject go;
-        if (!Scenes.LevelButtons.TryGetValue(level, out go) || go == null)
-            return;
-        string map = level > 50 ? "LevelList1" : "LevelList";
-        UIServer.main.ShowPage(map);
-        // After HideLosePopup (which hides every panel) the map is the current page but hidden.
-        GameObject page;
-        if (Scenes.Pages.TryGetValue(map, out page) && page != null)
-            page.GetComponent<CPanel>().SetActive(true);
-        Button b = go.GetComponent<Button>();
-        if (b != null)
-            b.onClick.Invoke();
     }
 }

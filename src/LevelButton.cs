@@ -28,12 +28,8 @@ public class LevelButton : MonoBehaviour
 	/// </summary>
 	void Update ()
 	{
-		if (JsonManager.instance == null || JsonManager.instance.levelList == null ||
-			DataManager.instance == null || DataManager.instance.completeLevel == null)
+		if (!LoadProfile () || DataManager.instance == null || DataManager.instance.completeLevel == null)
 			return;
-
-		if (profile == null || profile.level == 0)
-			profile = LevelProfile.FromData (JsonManager.instance.levelList [int.Parse (name) - 1] as IDictionary);
 
 		Button button = GetComponent<Button> ();
 		if (button != null)
@@ -42,6 +38,18 @@ public class LevelButton : MonoBehaviour
 			star.button = this;
 			star.SetStar ();
 		}
+	}
+
+	/// <summary>
+	/// The profile named by this button's level number, from the level list once it is loaded.
+	/// </summary>
+	bool LoadProfile ()
+	{
+		if (JsonManager.instance == null || JsonManager.instance.levelList == null)
+			return false;
+		if (profile == null || profile.level == 0)
+			profile = LevelProfile.FromData (JsonManager.instance.levelList [int.Parse (name) - 1] as IDictionary);
+		return true;
 	}
 
 	bool IsOpen ()
@@ -54,7 +62,7 @@ public class LevelButton : MonoBehaviour
 	/// </summary>
 	public void OnClick ()
 	{
-		if (profile == null || profile.level == 0 || !IsOpen ())
+		if (!LoadProfile () || !IsOpen ())
 			return;
 
 		LevelProfile.main = profile;

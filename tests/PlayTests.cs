@@ -202,6 +202,30 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void NextOpensTheNextLevelOnItsMapAndRetryTheSameLevel ()
+	{
+		Play (50);
+		S._candy1Count = 0;
+		S._candy2Count = 0;
+		S._candy3Count = 0;
+		Settle (2);
+		// Level 50 gives a building part first.
+		Do ("wait 8");
+		Assert.True (Open ("WinPopup"));
+		Do ("click NextLevelButton");
+		Assert.Equal ("LevelList1", Page ());
+		Assert.True (Open ("LevelDescription"));
+		Assert.Equal ("LEVEL 51", TextOf ("LevelNumberText"));
+
+		Do ("click LevelPlayButton", "wait 1");
+		RunOut ();
+		Assert.True (Open ("LosePopup"));
+		Do ("click LoseRetryButton");
+		Assert.True (Open ("LevelDescription"));
+		Assert.Equal ("LEVEL 51", TextOf ("LevelNumberText"));
+	}
+
+	[Fact]
 	public void LosingCostsALifeAndTheReviveIsPaidOrSendsToTheGoldPopupAndBack ()
 	{
 		Play (1);
@@ -431,7 +455,7 @@ public class PlayTests : GameTest
 		string[] costs = { "300", "400", "400", "500", "500", "650", "650", "800", "800" };
 		for (int i = 0; i < levels.Length; i++) {
 			UIServer.main.levelDescription.SetActive (false);
-			LevelProfile.main = Scenes.LevelButtons [levels [i]].GetComponent<LevelButton> ().profile;
+			LevelProfile.main = LevelProfile.FromData (JsonManager.instance.levelList [levels [i] - 1] as IDictionary);
 			UIServer.main.DisplayLevelDescription ();
 			Assert.Equal (costs [i], TextOf ("SkipCost"));
 		}
