@@ -397,11 +397,13 @@ public static class Scenes
         ui.arrow4 = Obj("Arrow4", tutorial, false);
         NewButton(tutorial, "PowerUpTutorialOkButton", "OK").On(ui, "HidePowerUpTutorial");
 
-        // Over the map; its OK (CompleteAllLevel) goes back a page, which closes it.
+        // Over the map; the popup is its own button (CompleteAllLevel): a press goes back a page
+        // and closes it.
         GameObject complete = Popup("CompleteAllLevelPopup", true);
         ui.CompletetAllLevelPopUp = complete;
+        complete.AddComponent<Button>();
+        complete.AddComponent<CompleteAllLevel>();
         NewText(complete, "CompleteAllLevelText", "Complete all the levels of this map to open the next one!");
-        NewButton(complete, "CompleteAllLevelsButton", "OK").gameObject.AddComponent<CompleteAllLevel>();
         CloseButton(complete, "CompleteAllLevelCloseButton");
 
         GameObject stars = Popup("GiveMeStarsPopup");

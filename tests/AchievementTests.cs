@@ -256,13 +256,18 @@ public class AchievementTests : GameTest
 		Do ("click LevelListRightBarShowButton");
 		Assert.True (Active ("LevelListRightBar"));
 
-		// Before level 50 the next map offers its popup, whose button marks every level.
+		// Before level 50 the next map offers its popup, a button that marks every level and
+		// closes it; it opens and closes again.
 		Do ("click NextMapButton");
 		Assert.True (Open ("CompleteAllLevelPopup"));
-		Do ("click CompleteAllLevelsButton");
+		Do ("click CompleteAllLevelPopup");
 		Assert.Equal (1, PlayerPrefs.GetInt ("Complete_100"));
 		Assert.Equal (100, PlayerPrefs.GetInt ("CompleteAllLevels"));
 		Assert.Equal ("TitleScreen", Page ());
+		Assert.False (Open ("CompleteAllLevelPopup"));
+		Do ("click PlayButton", "click NextMapButton");
+		Assert.True (Open ("CompleteAllLevelPopup"));
+		Do ("click CompleteAllLevelPopup");
 		Assert.False (Open ("CompleteAllLevelPopup"));
 	}
 
