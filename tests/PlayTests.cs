@@ -319,27 +319,22 @@ public class PlayTests : GameTest
 		Assert.Equal (32, S.movesCount);
 		Assert.Equal (0, S.score);
 
-		// A hit whose line lies on a jelly.
+		// A hit whose line lies on jellies: colours with no line, where swapping (3,3) and (3,4)
+		// lines up (1,3) to (3,3), all three on the level's jelly cross.
+		for (int x = 0; x < 7; x++)
+			for (int y = 0; y < 7; y++)
+				FieldAssistant.main.GetSlot (x, y).GetChip ().id = (x + 2 * y) % 4;
+		FieldAssistant.main.GetSlot (2, 3).GetChip ().id = 3;
+		S.MatchingCounter ();
+		Do ("wait 0.5");
+		Assert.False (S.HasMatch ());
 		int jellies = Jellies ();
-		SessionAssistant.Move hit = found.FirstOrDefault (f => f.solution != null && OnJelly (f.solution)) ?? found [0];
-		Swipe (hit.fromX, hit.fromY, hit.toX, hit.toY);
+		Swipe (3, 3, 3, 4);
 		Settle (3);
 		Assert.Equal (31, S.movesCount);
 		Assert.True (S.score >= 60);
-		if (hit.solution != null && OnJelly (hit.solution))
-			Assert.True (Jellies () < jellies);
+		Assert.True (Jellies () <= jellies - 3);
 		AssertFullAndStill ();
-	}
-
-	static bool OnJelly (SessionAssistant.Solution s)
-	{
-		for (int x = s.x - (s.h ? s.negH : 0); x <= s.x + (s.h ? s.posH : 0); x++)
-			if (FieldAssistant.main.GetSlot (x, s.y).GetComponentInChildren<Jelly> () != null)
-				return true;
-		for (int y = s.y - (s.v ? s.negV : 0); y <= s.y + (s.v ? s.posV : 0); y++)
-			if (FieldAssistant.main.GetSlot (s.x, y).GetComponentInChildren<Jelly> () != null)
-				return true;
-		return false;
 	}
 
 	[Theory]
