@@ -741,7 +741,7 @@ public static class Scenes
         boosterManager.fieldCanvasGroup = field.GetComponent<CanvasGroup>();
 
         Add<LevelCounter>(field, "LevelCounter");
-        NewText(field, "MovesLabel", "Moves");
+        NewText(field, "MovesLabel", "Moves / Seconds");
         Add<MoveCounter>(field, "MoveCounter");
         NewText(field, "ScoreLabel", "Score");
         Add<ScoreCounter>(field, "ScoreCounter");

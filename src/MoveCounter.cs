@@ -13,8 +13,8 @@ public class MoveCounter : MonoBehaviour
 
     void Update()
     {
-        int moveCount = SessionAssistant.main.movesCount;
-        // Negative move counts show as 0.
+        // A timer level shows the whole seconds left, any other level its moves; negatives show as 0.
+        int moveCount = LevelProfile.main.IsTimerLevel () ? Mathf.CeilToInt (SessionAssistant.main.timeLeft) : SessionAssistant.main.movesCount;
         if (moveCount < 0)
         {
             moveCount = 0;

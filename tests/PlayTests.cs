@@ -268,6 +268,10 @@ public class PlayTests : GameTest
 	public void PauseStopsTheClockAndPlayAndSkipEndsTheLevelAsPassed ()
 	{
 		Play (5);
+		// The field's counter shows the whole seconds left, falling with time.
+		int shown = int.Parse (TextOf ("MoveCounter"));
+		Do ("wait 2");
+		Assert.InRange (int.Parse (TextOf ("MoveCounter")), shown - 3, shown - 1);
 		Do ("click PauseButton");
 		float time = S.timeLeft;
 		int[,] ids = Ids ();
