@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the player's life count on its label when its screen opens. Callers that change the
-/// count ask for the label a moment later, so the label reads LifeManager's count after the change
-/// has settled.
+/// Shows the player's life count on its label every frame, so a life from any source (the daily
+/// bonus, a mailbox gift, the lives won back over time) shows at once. Callers may still ask for
+/// the label a moment later with ShowLifeDelayed.
 /// </summary>
 public class LifeCounter : MonoBehaviour
 {
@@ -17,9 +17,9 @@ public class LifeCounter : MonoBehaviour
 		instance = this;
 	}
 
-	void OnEnable ()
+	void Update ()
 	{
-		ShowLifeDelayed ();
+		ShowLife ();
 	}
 
 	public void ShowLifeDelayed ()

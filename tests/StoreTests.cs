@@ -117,6 +117,15 @@ public class StoreTests : GameTest
 		Assert.StartsWith ("23:59:", TextOf ("DailyBonusTimer"));
 		DateTime next = Convert.ToDateTime (PlayerPrefs.GetString ("LaunchDate"));
 		Assert.InRange ((next - DateTime.Now).TotalHours, 23.9, 24);
+
+		// A life comes one chest in nine: chests bought until one does, the title's lives label shows it at once.
+		for (int i = 0; i < 100 && Lives () == 4; i++) {
+			StoreManager.instance.AddDiamonds (50);
+			Do ("click VisitStoreCloseButton", "click DailyBonusButton", "click BuyDailyBonusButton");
+			OpenChest (1);
+			Do ("click TapToContinue");
+		}
+		Assert.Equal ("5", TextOf ("TitleLives"));
 	}
 
 	[Fact]
