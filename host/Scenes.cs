@@ -1124,7 +1124,11 @@ public static class Scenes
         LeaderBoardPlayersPanel panel = page.AddComponent<LeaderBoardPlayersPanel>();
         panel.playersInfo = new GameObject[5];
         for (int i = 0; i < 5; i++)
+        {
             panel.playersInfo[i] = NewImage(page, "LeaderBoardPlayer" + (i + 1), false).gameObject;
+            NewText(panel.playersInfo[i], "LeaderBoardPlayer" + (i + 1) + "Name");
+            NewText(panel.playersInfo[i], "LeaderBoardPlayer" + (i + 1) + "Score");
+        }
         panel.signIn = Obj("LeaderBoardSignIn", page, false);
         NewButton(panel.signIn, "LeaderBoardLoginButton", "Log in").On(socialManager, "CallCheckNCall", "Flogin");
         panel.loading = NewText(page, "LeaderBoardLoading", "Loading...", false).gameObject;

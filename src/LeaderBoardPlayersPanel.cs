@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public class LeaderBoardPlayersPanel : MonoBehaviour {
 
@@ -143,6 +144,12 @@ public class LeaderBoardPlayersPanel : MonoBehaviour {
 					loading.SetActive (false);
 					noInternet.SetActive (false);
 					playersInfo [i].SetActive (true);
+					// Slot i shows entry i, in the server's order: the player's name (the player's own
+					// for the player) in its first Text, the score in its second.
+					Text[] texts = playersInfo [i].GetComponentsInChildren<Text> ();
+					FBLeaderBoard entry = leaderBoardPlayersDetail [i];
+					texts [0].text = entry.fbID == FBLeaderBoardManager.instance.fbUserID ? FBLeaderBoardManager.instance.fbUserName : FBLeaderBoardManager.instance.friendsDict [entry.fbID];
+					texts [1].text = entry.totalScore.ToString ();
 				}
 			} 
 

@@ -122,6 +122,8 @@ public class SocialTests : GameTest
 		Do ("click WinLeaderBoardButton", "wait 1");
 		Assert.Equal ("LeaderBoard", Page ());
 		Assert.True (Active ("LeaderBoardPlayer2") && !Active ("LeaderBoardPlayer3"));
+		string[] shown = new[] { "1Name", "1Score", "2Name", "2Score" }.Select (n => TextOf ("LeaderBoardPlayer" + n)).ToArray ();
+		Assert.Equal (new[] { "Ann Lee", "7000", "Sam Player", "6000" }, shown);
 		Assert.False (Active ("LeaderBoardLoading"));
 
 		// LeaderboardManger: the total of the won levels goes to Google Play.
