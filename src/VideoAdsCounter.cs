@@ -13,8 +13,14 @@ public class VideoAdsCounter : MonoBehaviour
 
     void CheckAndDisplayAd()
     {
-
-
+        // Every adFrequency-th opening, with the net available, shows the plain ad (it grants
+        // nothing) and the count starts again.
+        count++;
+        if (count >= SocialManager.instance.adFrequency && IsNetAvailable())
+        {
+            count = 0;
+            UnityAds.Instance.ShowAd();
+        }
     }
 
     bool IsNetAvailable()

@@ -1,5 +1,7 @@
 // Jobs 1 and 2: start the game, move between screens and popups.
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +27,20 @@ public class StartTests : GameTest
 	[Fact]
 	public void PlayOpensTheMapAndBackOpensTheExitPopup ()
 	{
+		// The plain ad shows on every adFrequency-th opening of the map: openings to the first ad (the
+		// count is static, earlier tests ran it), then to the next one.
+		List<string> log = new List<string> ();
+		Engine.Logged += log.Add;
+		int[] at = new int[2];
+		for (int n = 1, k = 0; k < 2 && n < 20; n++) {
+			Do ("click PlayButton", "wait 1");
+			if (log.Count (l => l.StartsWith ("[Ads] show")) > k)
+				at [k++] = n;
+			Do ("click LevelListBackButton");
+		}
+		Engine.Logged -= log.Add;
+		Assert.Equal (SocialManager.instance.adFrequency, at [1] - at [0]);
+
 		Do ("click PlayButton");
 		Assert.Equal ("LevelList", Page ());
 		Do ("key Escape");
