@@ -191,6 +191,7 @@ public static class Scenes
         board.vertBombSprite = Sprite("VertBomb");
         board.simpleBombSprite = Sprite("SimpleBomb");
         board.jellySprite = Sprite("Jelly");
+        board.blockSprite = Sprite("Block");
         Fill(field.AddComponent<ControlAssistant>());
         Fill(field.AddComponent<AnimationAssistant>());
         Fill(Obj("AudioAssistant").AddComponent<AudioAssistant>());

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds and keeps the board of LevelProfile.main: an object named Slots holding Slot_(x)x(y)
-/// objects at (x, y), each with a chip, and a jelly where the level has one. Chips are made in code.
+/// objects at (x, y), each with a chip, or a block where the level has one, and a jelly where the
+/// level has one. Chips are made in code.
 /// </summary>
 public class FieldAssistant : MonoBehaviour
 {
@@ -21,6 +22,7 @@ public class FieldAssistant : MonoBehaviour
 	public Sprite vertBombSprite;
 	public Sprite simpleBombSprite;
 	public Sprite jellySprite;
+	public Sprite blockSprite;
 
 	GameObject slotsRoot;
 	Slot[,] slots;
@@ -62,13 +64,22 @@ public class FieldAssistant : MonoBehaviour
 					j.AddComponent<SpriteRenderer> ().sprite = jellySprite;
 					j.AddComponent<Jelly> ();
 				}
+
+				if (field.GetBlock (x, y)) {
+					GameObject b = new GameObject ("Block");
+					b.transform.parent = o.transform;
+					b.transform.position = o.transform.position;
+					b.AddComponent<SpriteRenderer> ().sprite = blockSprite;
+					b.AddComponent<Block> ();
+				}
 			}
 		}
 
 		int[,] ids = SessionAssistant.main.NewBoardIds (field.width, field.height, field.chipCount);
 		for (int x = 0; x < field.width; x++)
 			for (int y = 0; y < field.height; y++)
-				GetNewSimpleChip (x, y, slots [x, y].transform.position, ids [x, y]);
+				if (ids [x, y] >= 0)
+					GetNewSimpleChip (x, y, slots [x, y].transform.position, ids [x, y]);
 	}
 
 	/// <summary>
@@ -98,11 +109,34 @@ public class FieldAssistant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The levels have no blocks: a slot is never covered, so there is nothing to crush. Kept for
-	/// the bombs and boosters that clear a slot.
+	/// The block standing on slot (x, y), or null.
+	/// </summary>
+	public Block GetBlock (int x, int y)
+	{
+		Slot s = GetSlot (x, y);
+		return s ? s.GetComponentInChildren<Block> () : null;
+	}
+
+	/// <summary>
+	/// Crushes the block on slot (x, y), if any, and with radius those on the four slots beside it.
+	/// The slot is left empty for gravity to fill.
 	/// </summary>
 	public void BlockCrush (int x, int y, bool radius = false)
 	{
+		if (radius) {
+			BlockCrush (x - 1, y);
+			BlockCrush (x + 1, y);
+			BlockCrush (x, y - 1);
+			BlockCrush (x, y + 1);
+		}
+		Block block = GetBlock (x, y);
+		if (block == null)
+			return;
+		// Deactivated at once, so gravity and counts made before the end of the frame no longer see it.
+		block.gameObject.SetActive (false);
+		Destroy (block.gameObject);
+		AchievmentManager.instance.GetBlockCount ();
+		AudioAssistant.Shot ("BlockCrush");
 	}
 
 	/// <summary>

@@ -31,6 +31,10 @@ public class LevelProfile
 	/// </summary>
 	public bool[] jellies = new bool[0];
 	/// <summary>
+	/// One flag a slot, index x + y * width: a block stands there instead of a chip.
+	/// </summary>
+	public bool[] blocks = new bool[0];
+	/// <summary>
 	/// Chip ids of the candy goals, -1 when unused, and how many of each to collect.
 	/// </summary>
 	public int candy1ID = -1;
@@ -67,8 +71,17 @@ public class LevelProfile
 	}
 
 	/// <summary>
+	/// True where a block stands at the start.
+	/// </summary>
+	public bool GetBlock (int x, int y)
+	{
+		int i = x + y * width;
+		return i >= 0 && i < blocks.Length && blocks [i];
+	}
+
+	/// <summary>
 	/// Builds a profile from one entry of JsonManager.instance.levelList. "jellies" lists the rows
-	/// top row first, '1' where a jelly lies.
+	/// top row first, '1' where a jelly lies; the optional "blocks" likewise, '1' where a block stands.
 	/// </summary>
 	public static LevelProfile FromData (IDictionary entry)
 	{
@@ -90,16 +103,25 @@ public class LevelProfile
 		p.candy2Count = Convert.ToInt32 (entry ["candy2Count"]);
 		p.candy3Count = Convert.ToInt32 (entry ["candy3Count"]);
 
-		p.jellies = new bool[p.width * p.height];
-		IList rows = entry ["jellies"] as IList;
+		p.jellies = p.Flags (entry ["jellies"] as IList);
+		p.blocks = p.Flags (entry ["blocks"] as IList);
+		return p;
+	}
+
+	/// <summary>
+	/// One flag a slot from rows listed top row first, '1' where the flag is set; none without rows.
+	/// </summary>
+	bool[] Flags (IList rows)
+	{
+		bool[] flags = new bool[width * height];
 		if (rows != null) {
-			for (int r = 0; r < rows.Count && r < p.height; r++) {
+			for (int r = 0; r < rows.Count && r < height; r++) {
 				string row = rows [r].ToString ();
-				int y = p.height - 1 - r;
-				for (int x = 0; x < row.Length && x < p.width; x++)
-					p.jellies [x + y * p.width] = row [x] == '1';
+				int y = height - 1 - r;
+				for (int x = 0; x < row.Length && x < width; x++)
+					flags [x + y * width] = row [x] == '1';
 			}
 		}
-		return p;
+		return flags;
 	}
 }

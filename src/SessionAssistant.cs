@@ -330,9 +330,9 @@ public class SessionAssistant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears every line of three or more on the board. A group of four leaves a VertBomb, of five
-	/// or more a SimpleBomb, on the swapped slot when it is in the group, else on a plain chip of
-	/// the group from its middle on.
+	/// Clears every line of three or more on the board and crushes the blocks beside it. A group of
+	/// four leaves a VertBomb, of five or more a SimpleBomb, on the swapped slot when it is in the
+	/// group, else on a plain chip of the group from its middle on.
 	/// </summary>
 	bool Matching ()
 	{
@@ -370,7 +370,7 @@ public class SessionAssistant : MonoBehaviour
 				int x = c % w;
 				int y = c / w;
 				Chip chip = FieldAssistant.main.GetSlot (x, y).GetChip ();
-				FieldAssistant.main.BlockCrush (x, y);
+				FieldAssistant.main.BlockCrush (x, y, true);
 				FieldAssistant.main.JellyCrush (x, y);
 				chip.SetScore (1f);
 				if (c != bombCell)
@@ -387,7 +387,8 @@ public class SessionAssistant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Chips fall into the empty slots below them and new chips drop in from the top.
+	/// Chips fall into the empty slots below them, never through a block, and new chips drop into
+	/// the empty top of each run of slots (under the top edge or under a block) from just above it.
 	/// </summary>
 	bool Gravity ()
 	{
@@ -399,23 +400,17 @@ public class SessionAssistant : MonoBehaviour
 		for (int x = 0; x < field.width; x++) {
 			for (int y = 0; y < field.height; y++) {
 				Slot slot = FieldAssistant.main.GetSlot (x, y);
-				if (slot.GetChip () != null)
+				if (slot.GetChip () != null || FieldAssistant.main.GetBlock (x, y))
 					continue;
-				for (int y2 = y + 1; y2 < field.height; y2++) {
-					Chip above = FieldAssistant.main.GetSlot (x, y2).GetChip ();
-					if (above != null) {
-						above.SetSlot (slot.GetComponent<SlotForChip> ());
-						moved = true;
-						break;
-					}
-				}
-			}
-
-			int empty = 0;
-			for (int y = field.height - 1; y >= 0 && FieldAssistant.main.GetSlot (x, y).GetChip () == null; y--)
-				empty++;
-			for (int y = field.height - empty; y < field.height; y++) {
-				FieldAssistant.main.GetNewSimpleChip (x, y, new Vector3 (x, y + empty, 0), Random.Range (0, field.chipCount));
+				int y2 = y + 1;
+				while (y2 < field.height && !FieldAssistant.main.GetBlock (x, y2) && FieldAssistant.main.GetSlot (x, y2).GetChip () == null)
+					y2++;
+				Chip above = y2 < field.height ? FieldAssistant.main.GetSlot (x, y2).GetChip () : null;
+				if (above != null)
+					above.SetSlot (slot.GetComponent<SlotForChip> ());
+				// Nothing left above up to a block or the top edge: new chips fill y to y2 - 1 from just above.
+				for (int n = y; above == null && n < y2; n++)
+					FieldAssistant.main.GetNewSimpleChip (x, n, new Vector3 (x, n + y2 - y, 0), Random.Range (0, field.chipCount));
 				moved = true;
 			}
 		}
@@ -669,7 +664,7 @@ public class SessionAssistant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Colour ids for a new board: no line of three, at least one move.
+	/// Colour ids for a new board: no line of three, at least one move; -1 where a block stands.
 	/// </summary>
 	public int[,] NewBoardIds (int w, int h, int chipCount)
 	{
@@ -678,6 +673,10 @@ public class SessionAssistant : MonoBehaviour
 		for (int attempt = 0; attempt < 100; attempt++) {
 			for (int x = 0; x < w; x++) {
 				for (int y = 0; y < h; y++) {
+					if (FieldAssistant.main.GetBlock (x, y)) {
+						ids [x, y] = -1;
+						continue;
+					}
 					int id;
 					do {
 						id = Random.Range (0, chipCount);
@@ -838,7 +837,7 @@ public class SessionAssistant : MonoBehaviour
 
 		AchievmentManager am = AchievmentManager.instance;
 		am.PlayerIsLoosing ();
-		am.GetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, 0);
+		am.GetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, FindObjectsOfType (typeof(Block)).Length);
 		am.AddLoseMatchJellyBlock ();
 		// A lost life ends a run of wins without losing.
 		am.ResetContinousWinWithoutLifeLost ();
