@@ -497,7 +497,7 @@ public static class BoardPrinter
         return sb.ToString();
     }
 
-    /// <summary>One slot: chip id, a bomb letter before it, "j" for a jelly under it.</summary>
+    /// <summary>One slot: chip id, a bomb letter before it, "j" for a jelly under it; "#" a block.</summary>
     public static string Cell(Slot slot)
     {
         if (slot == null)
@@ -505,7 +505,7 @@ public static class BoardPrinter
         Chip chip = slot.GetChip();
         string s;
         if (chip == null)
-            s = "-";
+            s = slot.GetComponentInChildren<Block>() != null ? "#" : "-";
         else
         {
             string prefix;
