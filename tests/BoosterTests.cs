@@ -1,4 +1,4 @@
-// Jobs 8, 9 and 10: boosters, the column bomb and the tutorial hints, on a real board.
+// Jobs 8, 9 and 10: boosters, the column bomb and the tutorial hints, on a real board; then blocks.
 using System.Collections;
 using System.Linq;
 using UnityEngine;
@@ -18,12 +18,13 @@ public class BoosterTests : GameTest
 		Assert.Equal ("Field", Page ());
 	}
 
-	/// <summary>Gives the board's chips these colours, then lets the session look at it again.</summary>
+	/// <summary>Gives the board's chips these colours (a block keeps its slot), then lets the session look at it again.</summary>
 	void SetBoard (string[] rows)
 	{
 		for (int y = 0; y < rows.Length; y++)
 			for (int x = 0; x < rows [y].Length; x++)
-				Chip (x, rows.Length - 1 - y).id = rows [y] [x] - '0';
+				if (Chip (x, rows.Length - 1 - y) != null)
+					Chip (x, rows.Length - 1 - y).id = rows [y] [x] - '0';
 		SessionAssistant.main.MatchingCounter ();
 		Do ("wait 0.5");
 	}
@@ -282,5 +283,77 @@ public class BoosterTests : GameTest
 		Assert.Contains ("COMBO_3", TutorialManager.instance.completedTutorials_Dict.Keys);
 		TutorialOnKnownBoard ();
 		Assert.False (TutorialManager.instance.isTutorialOnProgress && TextOf ("TutorialText").StartsWith ("Swipe this candy"));
+	}
+
+	// ---- blocks ----
+
+	// Level 16 (blocks on (2,4), (4,4), (5,1) and (6,1)) set to known colours, a digit under a block
+	// for the chip that takes its place: no line; 4 2 -> 4 1 makes 2 2 2 on row 1 beside (5,1); a
+	// column bomb on (6,4) swapped to (5,4) makes 1 1 1 in column 5.
+	static readonly string[] Blocked = { "4320043", "0221311", "0303241", "3043013", "4114234", "2322323", "0022043" };
+
+	/// <summary>Level 16 on the known board, with this many blocks counted toward Achievement_10.</summary>
+	IDictionary BlockLevel (string count)
+	{
+		DataManager.instance.AddLevelCompleted (15);
+		Level (16);
+		SetBoard (Blocked);
+		IDictionary mining = (IDictionary)((IDictionary)AchievmentManager.instance.achievementDict ["AchievementDetails"]) ["Achievement_10"];
+		mining ["Count"] = count;
+		return mining;
+	}
+
+	static bool IsBlock (int x, int y)
+	{
+		return BoardPrinter.Cell (FieldAssistant.main.GetSlot (x, y)) == "#";
+	}
+
+	void Still ()
+	{
+		for (int i = 0; i < 15 && !SessionAssistant.main.CanIWait (); i++)
+			Do ("wait 1");
+	}
+
+	[Fact]
+	public void AMatchBesideABlockCrushesItTheRefillFillsUnderBlocksAndTheWinCountsIt ()
+	{
+		IDictionary mining = BlockLevel ("499");
+		Assert.Contains (" 1 |   2   3   2   2   3   #   #", Do ("board"));
+		Do ("swipe 4 2 4 1");
+		Assert.False (IsBlock (5, 1));
+		// Still, no slot is empty: those under (2,4) and (4,4) got new chips.
+		Still ();
+		Assert.DoesNotContain ("-", Do ("board"));
+		SessionAssistant.main.score = LevelProfile.main.firstStarScore;
+		SessionAssistant.main.movesCount = 0;
+		Do ("wait 2");
+		Assert.True (int.Parse (mining ["Count"].ToString ()) >= 500);
+		Assert.Equal ("True", mining ["isCompleted"]);
+	}
+
+	[Fact]
+	public void TheCutCrushesTheBlocksBesideItsChipAColumnBombOnlyItsColumnAndALossCountsThoseLeft ()
+	{
+		IDictionary mining = BlockLevel ("0");
+		Do ("click CutButton", "wait 1", "tap 3 4");
+		Assert.Equal (new[] { false, false, true, true }, new[] { IsBlock (2, 4), IsBlock (4, 4), IsBlock (5, 1), IsBlock (6, 1) });
+		Do ("wait 3");
+		Still ();
+		SetBoard (Blocked);
+		FieldAssistant.main.AddPowerup (6, 4, Powerup.VertBomb);
+		Do ("wait 0.5");
+		// Checked when the column is cleared, before its refill can make a line beside (6,1).
+		host.SettleSeconds = 0f;
+		Do ("swipe 6 4 5 4", "wait 0.8");
+		Assert.Equal (new[] { false, true }, new[] { IsBlock (5, 1), IsBlock (6, 1) });
+
+		Still ();
+		SessionAssistant.main.score = 0;
+		SessionAssistant.main.movesCount = 0;
+		Do ("wait 2");
+		Assert.True (Open ("LosePopup"));
+		// A loss adds the blocks crushed less those left (AchievmentManager's own sum).
+		int left = Object.FindObjectsOfType (typeof(Block)).Length;
+		Assert.Equal ((4 - 2 * left).ToString (), mining ["Count"]);
 	}
 }
