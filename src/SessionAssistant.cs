@@ -837,7 +837,13 @@ public class SessionAssistant : MonoBehaviour
 
 		AchievmentManager am = AchievmentManager.instance;
 		am.PlayerIsLoosing ();
-		am.GetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, FindObjectsOfType (typeof(Block)).Length);
+		// AddLoseMatchJellyBlock adds the level's blocks less those left, as it does for jellies.
+		// Blocks are counted as they break, so those left are counted here, once each: the total
+		// grows by the blocks crushed.
+		int blocks = FindObjectsOfType (typeof(Block)).Length;
+		for (int i = blocks; i > 0; i--)
+			am.GetBlockCount ();
+		am.GetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, blocks);
 		am.AddLoseMatchJellyBlock ();
 		// A lost life ends a run of wins without losing.
 		am.ResetContinousWinWithoutLifeLost ();

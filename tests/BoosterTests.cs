@@ -352,8 +352,8 @@ public class BoosterTests : GameTest
 		SessionAssistant.main.movesCount = 0;
 		Do ("wait 2");
 		Assert.True (Open ("LosePopup"));
-		// A loss adds the blocks crushed less those left (AchievmentManager's own sum).
+		// A loss hands over the blocks left, and the total grows by the blocks crushed.
 		int left = Object.FindObjectsOfType (typeof(Block)).Length;
-		Assert.Equal ((4 - 2 * left).ToString (), mining ["Count"]);
+		Assert.Equal ((4 - left).ToString (), mining ["Count"]);
 	}
 }
