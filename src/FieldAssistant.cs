@@ -57,21 +57,10 @@ public class FieldAssistant : MonoBehaviour
 				sc.slot = s;
 				slots [x, y] = s;
 
-				if (field.GetJelly (x, y)) {
-					GameObject j = new GameObject ("Jelly");
-					j.transform.parent = o.transform;
-					j.transform.position = o.transform.position;
-					j.AddComponent<SpriteRenderer> ().sprite = jellySprite;
-					j.AddComponent<Jelly> ();
-				}
-
-				if (field.GetBlock (x, y)) {
-					GameObject b = new GameObject ("Block");
-					b.transform.parent = o.transform;
-					b.transform.position = o.transform.position;
-					b.AddComponent<SpriteRenderer> ().sprite = blockSprite;
-					b.AddComponent<Block> ();
-				}
+				if (field.GetJelly (x, y))
+					NewSlotPart<Jelly> (o, jellySprite);
+				if (field.GetBlock (x, y))
+					NewSlotPart<Block> (o, blockSprite);
 			}
 		}
 
@@ -80,6 +69,18 @@ public class FieldAssistant : MonoBehaviour
 			for (int y = 0; y < field.height; y++)
 				if (ids [x, y] >= 0)
 					GetNewSimpleChip (x, y, slots [x, y].transform.position, ids [x, y]);
+	}
+
+	/// <summary>
+	/// A jelly or a block on the slot: a child named after its kind, drawn with sprite.
+	/// </summary>
+	void NewSlotPart<T> (GameObject slot, Sprite sprite) where T : MonoBehaviour
+	{
+		GameObject o = new GameObject (typeof(T).Name);
+		o.transform.parent = slot.transform;
+		o.transform.position = slot.transform.position;
+		o.AddComponent<SpriteRenderer> ().sprite = sprite;
+		o.AddComponent<T> ();
 	}
 
 	/// <summary>
