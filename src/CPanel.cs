@@ -16,8 +16,9 @@ public class CPanel : MonoBehaviour {
 	
 	public void SetActive (bool a)
 	{
-		// A request for the current state is ignored, so a running clip is not restarted.
-		if (gameObject.activeSelf == a){
+		// A request for the current state is ignored, so a running clip is not restarted; a show
+		// asked for while the hide clip runs plays the show clip instead.
+		if (gameObject.activeSelf == a && !(a && currentClip != string.Empty && currentClip == hide)){
 			return;
 		}
 		
@@ -38,7 +39,6 @@ public class CPanel : MonoBehaviour {
 			}else {
 				return;
 			}
-			Update ();
 		}
 		
 		if (currentClip == string.Empty){
@@ -47,6 +47,11 @@ public class CPanel : MonoBehaviour {
 		
 		GetComponent<Animation>().Play (currentClip);
 		GetComponent<Animation>()[currentClip].time = 0f;
+		// Play enables the state, but the clip is only sampled by hand, on unscaled time.
+		GetComponent<Animation>()[currentClip].enabled = false;
+		if (a){
+			Update ();
+		}
 	}
 	
 	void Update ()

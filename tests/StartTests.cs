@@ -64,6 +64,20 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void APageShownAgainWhileItsHideClipPlaysStaysOpen ()
+	{
+		CPanel title = Commands.Find ("TitleScreen").GetComponent<CPanel> ();
+		title.hide = "Hide";
+		title.show = "Show";
+		// Back from the map half way through the title's one-second hide clip.
+		Do ("click PlayButton", "click LevelListBackButton", "wait 2");
+		Assert.Equal ("TitleScreen", Page ());
+		Assert.True (title.gameObject.activeInHierarchy);
+		Do ("click PlayButton");
+		Assert.Equal ("LevelList", Page ());
+	}
+
+	[Fact]
 	public void PreviousPageReturnsOneStep ()
 	{
 		Do ("click PlayButton");
