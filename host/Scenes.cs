@@ -870,7 +870,7 @@ public static class Scenes
         NewText(revivePanel, "ReviveLabel", "Continue for");
         revive.goldCounterDisplay = NewText(revivePanel, "ReviveCost");
         NewButton(revivePanel, "ReviveButton", "Revive").On(revive, "GameRevived");
-        ui.failLevelOkButtonTheme1 = NewButton(lose, "LoseQuitButton", "Quit").On(ui, "HideLosePopup").On(Pages["LevelList"].GetComponent<CPanel>(), "SetActive", true).gameObject;
+        ui.failLevelOkButtonTheme1 = NewButton(lose, "LoseQuitButton", "Quit").On(ui, "HideLosePopup").gameObject;
         ui.failLevelOkButtonTheme2 = NewButton(lose, "LoseQuitButton2", "Quit", false).On(ui, "HideLosePopup").On(ui, "ShowPage", "LevelList1").gameObject;
         NewButton(lose, "LoseRetryButton", "Retry").On(ui, "HideLosePopup").On(LevelButtonHub(), "RetryLevel");
         ui.losePopupQuitText = Obj("LosePopupQuitText", lose, false);
@@ -910,7 +910,7 @@ public static class Scenes
         NewText(quit, "QuitMessageText", "Quit the level? You will lose a life.");
         NewButton(quit, "QuitYesButton", "Yes")
             .On(ui, "HidePausePopup").On(ui, "HidePausePopup_1").On(lifeManager, "LoseLife")
-            .On(ui, "HideLosePopup").On(Pages["LevelList"].GetComponent<CPanel>(), "SetActive", true);
+            .On(ui, "HideLosePopup");
         NewButton(quit, "QuitNoButton", "No").On(quit, "SetActive", false);
 
         // A new powerup at a milestone level, then the win popup.

@@ -27,9 +27,7 @@ public class ControlAssistant : MonoBehaviour
 	void Update ()
 	{
 		SessionAssistant session = SessionAssistant.main;
-		// The pause popup of the second map's levels leaves isPaused alone; its button's flag stops play there.
-		if (touchState == TouchState.Disabled || !session.IscontrollerEnabled || session.isPaused || session.isGameEnded ||
-			(FpsOptimiser.instance != null && FpsOptimiser.instance.isPressedPause)) {
+		if (touchState == TouchState.Disabled || !session.IscontrollerEnabled || session.isPaused || session.isGameEnded) {
 			pressedChip = null;
 			return;
 		}

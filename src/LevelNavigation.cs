@@ -21,8 +21,6 @@ public class LevelNavigation : MonoBehaviour
 	{
 		string map = level > 50 ? "LevelList1" : "LevelList";
 		UIServer.main.ShowPage (map);
-		// After HideLosePopup (which hides every panel) the map is the current page but hidden.
-		UIServer.main.ActivatePage (map);
 		foreach (LevelButton button in FindObjectsOfType<LevelButton> ())
 			if (button.name == level.ToString ())
 				button.OnClick ();

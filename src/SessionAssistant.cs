@@ -117,9 +117,8 @@ public class SessionAssistant : MonoBehaviour
 
 	void Update ()
 	{
-		// The clock runs while playing, not paused by the pause popup or its button.
-		if (isPlaying && !isGameEnded && IsTimer (currentType) && !isPaused &&
-			!(FpsOptimiser.instance != null && FpsOptimiser.instance.isPressedPause)) {
+		// The clock runs while playing, not paused by the pause popup.
+		if (isPlaying && !isGameEnded && IsTimer (currentType) && !isPaused) {
 			timeLeft = Mathf.Max (0f, timeLeft - Time.deltaTime);
 		}
 	}
@@ -170,10 +169,6 @@ public class SessionAssistant : MonoBehaviour
 		am.isPlayedAlready = false;
 		am.isWinning = true;
 		am.isDifferntlevel = true;
-
-		// A level left from the pause popup never pressed Resume.
-		if (FpsOptimiser.instance != null)
-			FpsOptimiser.instance.ResumeButton ();
 
 		BoosterManager.instance.SetPowerupButtons ();
 		AnalyticsEvents.instance.LevelAEvents (profile.level);

@@ -325,6 +325,7 @@ public class UIServer : MonoBehaviour
         if (quit) {
             Application.Quit ();
         }
+        SetPause (false);
     }
 
     #endregion
@@ -631,11 +632,13 @@ public class UIServer : MonoBehaviour
     {
         ControlAssistant.main.touchState = ControlAssistant.TouchState.Enabled;
 
-        // Both ranges set the fail text and show the popup. Only 51 and above switch the OK
-        // buttons, to theme 2.
+        // Both ranges set the fail text and show the popup. Up to 50 the OK buttons are theme 1,
+        // 51 and above theme 2.
         if (LevelProfile.main.level < 51) {
             losePopupFailText.text = failMessage;
             LosePopup.SetActive (true);
+            failLevelOkButtonTheme1.SetActive (true);
+            failLevelOkButtonTheme2.SetActive (false);
         }
         if (LevelProfile.main.level > 50) {
             losePopupFailText.text = failMessage;
@@ -688,8 +691,8 @@ public class UIServer : MonoBehaviour
             quitMessage.SetActive (false);
         }
 
-        ShowPage ("LevelList");
         main.HideAll ();
+        ShowPage ("LevelList");
         LosePopup.SetActive (false);
     }
 
@@ -702,6 +705,7 @@ public class UIServer : MonoBehaviour
             pausePanelOkButtonTheme2.SetActive (false);
             pausePopup.SetActive (true);
         } else if (LevelProfile.main.level > 50) {
+            SessionAssistant.main.isPaused = true;
             pausePanelOkButtonTheme1.SetActive (false);
             pausePanelOkButtonTheme2.SetActive (true);
             pausePopup.SetActive (true);
@@ -800,7 +804,7 @@ public class UIServer : MonoBehaviour
 
     public void SetPause (bool p)
     {
-        Time.timeScale = 1;
+        Time.timeScale = p ? 0 : 1;
     }
 
     #endregion
