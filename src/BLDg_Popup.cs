@@ -27,13 +27,21 @@ public class BLDg_Popup : MonoBehaviour
     }
     private void UpdateText()
     {
-        // With PopupsManager.GetCount() under 2, only the first quantity is shown, in the
-        // alternate slot, always with the first power-up sprite.
+        // With PopupsManager.GetCount() under 2, only the first reward is shown, in the alternate
+        // slot, with its power-up's sprite (the first one when its name matches no key).
         if (PopupsManager.GetCount() < 2)
         {
             rewarPanel.SetActive(false);
             rewardAlt.SetActive(true);
+            reward3Image.gameObject.SetActive(true);
+            str = PopupsManager.rewardNames[0] ?? string.Empty;
             reward3Image.sprite = powerUps[0];
+            if (str.Contains("colorFlip"))
+                reward3Image.sprite = powerUps[1];
+            else if (str.Contains("shake"))
+                reward3Image.sprite = powerUps[2];
+            else if (str.Contains("freeBomb"))
+                reward3Image.sprite = powerUps[3];
             rewardCount3.text = PopupsManager.rewardQty[0].ToString();
         }
         else

@@ -422,6 +422,20 @@ public class PlayTests : GameTest
 		Assert.Equal (cut + 2, StoreManager.instance.GetBalance ("cut"));
 		Do ("wait 5");
 		Assert.True (Open ("WinPopup"));
+
+		// The popup again, for a reward of one powerup: shown alone, with its own picture.
+		Do ("click WinOkButton");
+		((IList)((IDictionary)JsonManager.instance.rewardsDict ["Reward2"]) ["PowerUps"]).RemoveAt (1);
+		for (int i = 11; i < 20; i++)
+			DataManager.instance.AddLevelCompleted (i);
+		Do ("wait 0.1", "click 20", "click LevelPlayButton", "wait 1");
+		S._candy1Count = 0;
+		S._candy2Count = 0;
+		S._candy3Count = 0;
+		Settle (2);
+		Assert.True (Open ("BuildingUnlockedPopup"));
+		Assert.True (Commands.Find ("Reward3Image").activeInHierarchy);
+		Assert.Equal ("RewardPowerup2", Commands.Find ("Reward3Image").GetComponent<Image> ().sprite.name);
 	}
 
 	[Fact]
