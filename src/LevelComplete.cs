@@ -9,12 +9,12 @@ public class LevelComplete : MonoBehaviour
         if (LevelProfile.main != null )
         {
             failMessage.text = "CONGRATULATIONS!";
+            // Sends the current level and session score each time this opens.
+            FBLeaderBoardManager.instance.UpdateScoreToServer(LevelProfile.main.level, SessionAssistant.main.score);
         }
         else
         {
             failMessage.text = string.Empty;
         }
-        // Sends the current level and session score each time this opens.
-        FBLeaderBoardManager.instance.UpdateScoreToServer(LevelProfile.main.level, SessionAssistant.main.score);
     }
 }

@@ -99,7 +99,7 @@ public class ParticleEffects : MonoBehaviour
 
     private GameObject StartColorBombFX(int index)
     {
-        GameObject tmpFx = (GameObject)Instantiate(horVertParticleFX[index]);
+        GameObject tmpFx = (GameObject)Instantiate(colorBombParticleFX[index]);
         tmpFx.transform.position = new Vector3(0, 0, 0);
         tmpFx.SetActive(true);
 
