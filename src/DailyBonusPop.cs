@@ -301,6 +301,7 @@ public class DailyBonusPop : MonoBehaviour
         treasureImages[2].localScale = Vector3.one;
         anim[y].enabled = false;
         bonusImage.SetActive(false);
+        bonusImage.GetComponent<CanvasGroup>().alpha = 0;
         plusOneNumber.SetActive(false);
         treasureImages[y].GetComponent<Button>().enabled = true;
         gameObject.GetComponentInChildren<Text>().enabled = true;

@@ -235,32 +235,35 @@ public class DataManager : MonoBehaviour
 			BinaryFormatter bf = new BinaryFormatter ();
 			FileStream file = File.Open (Application.persistentDataPath + GetFilePath(typeofData), FileMode.Open);
 		
-			switch (typeofData) {
+			// The file is closed also when a corrupt save makes Deserialize or the cast throw.
+			try {
+				switch (typeofData) {
 
-			case DataManager.TypeOfData.AchievementData :
-				AchievementDetails_Main = bf.Deserialize (file) as IDictionary;
-				break;
+				case DataManager.TypeOfData.AchievementData :
+					AchievementDetails_Main = bf.Deserialize (file) as IDictionary;
+					break;
 
-			case DataManager.TypeOfData.TutorialData :
-				Tutorial_Main = new Dictionary<string, string> ();
-				Tutorial_Main = bf.Deserialize (file) as Dictionary<string, string>;
-				break;
+				case DataManager.TypeOfData.TutorialData :
+					Tutorial_Main = new Dictionary<string, string> ();
+					Tutorial_Main = bf.Deserialize (file) as Dictionary<string, string>;
+					break;
 
-			case DataManager.TypeOfData.LevelData :
-				levelData_Main = (LevelData)bf.Deserialize (file);
-				completeLevel = new Dictionary<string, int> ();
-				bestScore = new Dictionary<string, int> ();
-				completeLevel = levelData_Main.completeLevel;
-				bestScore = levelData_Main.bestScore;
-				break;
+				case DataManager.TypeOfData.LevelData :
+					levelData_Main = (LevelData)bf.Deserialize (file);
+					completeLevel = new Dictionary<string, int> ();
+					bestScore = new Dictionary<string, int> ();
+					completeLevel = levelData_Main.completeLevel;
+					bestScore = levelData_Main.bestScore;
+					break;
 
-			case DataManager.TypeOfData.GameData :
-				gameData_Main = (GameData)bf.Deserialize (file);
-				ManageGameData (Action.Load);
-				break;
+				case DataManager.TypeOfData.GameData :
+					gameData_Main = (GameData)bf.Deserialize (file);
+					ManageGameData (Action.Load);
+					break;
+				}
+			} finally {
+				file.Close ();
 			}
-
-			file.Close ();
 		} 
 	}
 

@@ -81,8 +81,8 @@ public class JsonManager : MonoBehaviour {
 	}
 
 	void SetPowerUpcountData(string sourceStr){
-		CompleteLevelDetailsDict = MiniJSON.Json.Deserialize (sourceStr) as IDictionary;
-		initialPowerupcountDict = CompleteLevelDetailsDict ["PowerupCount"] as IDictionary;
+		powerUpCountJson = MiniJSON.Json.Deserialize (sourceStr) as IDictionary;
+		initialPowerupcountDict = powerUpCountJson ["PowerupCount"] as IDictionary;
 	}
 
 	void GetPowerupDetailsData(string sourceStr){

@@ -14,8 +14,8 @@ public class RecordAssetCount : MonoBehaviour
         livesCount = LifeManager.Instance.currentLifeCount; //updates lives count
         coinCount = StoreManager.instance.GetDiamondsCount(); //updates diamond count
         
-        // Only ever set to true; once set, it is not cleared on a later enable, even after
-        // power-ups are bought.
+        // Worked out again on each enable, so power-ups bought since clear it.
+        powerCount = false;
         if(StoreManager.instance.GetBalance("cut")==0 && StoreManager.instance.GetBalance("colorchanger")==0 && StoreManager.instance.GetBalance("switch")==0 &&
                 StoreManager.instance.GetBalance("finger")==0 && StoreManager.instance.GetBalance("colorFlip")==0 && StoreManager.instance.GetBalance("shake")==0 &&   
                     StoreManager.instance.GetBalance("freeBomb")==0)

@@ -84,10 +84,7 @@ public class ResetScrollPosition : MonoBehaviour
                 downArrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0f, 0f, 180f);
                 downArrow.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, 100, 0);
             }
-
-            // Runs after the bottom check, so any position above 0 ends with the arrow pointing
-            // down; the upturned arrow only stays while the position is exactly 0.
-            if (contentObject.GetComponent<ScrollRect>().verticalNormalizedPosition > 0)
+            else if (contentObject.GetComponent<ScrollRect>().verticalNormalizedPosition > 0)
             {
                 up = false;
                 downArrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0f, 0f, 0f);
@@ -103,8 +100,7 @@ public class ResetScrollPosition : MonoBehaviour
                 downArrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0f, 0f, 180f);
                 downArrow.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, 70, 0);
             }
-
-            if (contentObject.GetComponent<ScrollRect>().verticalNormalizedPosition > 0)
+            else if (contentObject.GetComponent<ScrollRect>().verticalNormalizedPosition > 0)
             {
                 up = false;
                 downArrow.GetComponent<RectTransform>().eulerAngles = new Vector3(0f, 0f, 0f);

@@ -55,20 +55,20 @@ public class TutorialManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if (IsTutorialFinished ()) {
-			isItTutorialMode = false;
-		}
 		StartCoroutine ("DelayForLoad");
 	}
 
 	/// <summary>
-	/// Waits a second for saved data to load before taking the completed-tutorial table, so earlier
-	/// checks see an empty table.
+	/// Waits one frame, so that every Start (DataManager's loads the saves) has run, then takes the
+	/// completed-tutorial table and leaves tutorial mode when every kind is done.
 	/// </summary>
 	IEnumerator DelayForLoad(){
-		yield return new WaitForSeconds (1f);
+		yield return null;
 
 		completedTutorials_Dict = DataManager.instance.Tutorial_Main;
+		if (IsTutorialFinished ()) {
+			isItTutorialMode = false;
+		}
 	}
 
 	/// <summary>
@@ -451,6 +451,7 @@ public class TutorialManager : MonoBehaviour {
 					AddToDict (COMBO_5);
 					UnityEngine.Debug.Log ("5 Solution available");
 					TutorialManager.instance.DoTutorialAction (true);
+					SessionAssistant.main.RestartHintAndShuffle (false);
 					return;
 				} 
 			}
@@ -503,7 +504,7 @@ public class TutorialManager : MonoBehaviour {
 
 	public void StopAnimation(){
 		if (handObj_new != null) {
-			LeanTween.cancel (handObj);
+			LeanTween.cancel (handObj_new);
 			Destroy (handObj_new);
 		}
 
