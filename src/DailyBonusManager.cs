@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,7 +40,7 @@ public class DailyBonusManager : MonoBehaviour
             string datetime = PlayerPrefs.GetString("LaunchDate");
             if (!string.IsNullOrEmpty(datetime))
             {
-                timerloop = Convert.ToDateTime(datetime);
+                timerloop = Convert.ToDateTime(datetime, CultureInfo.InvariantCulture);
             }
             isTimerOver = true;
         }
@@ -50,14 +51,16 @@ public class DailyBonusManager : MonoBehaviour
             // also in the past.
             PlayerPrefs.SetString("LaunchDate", string.Empty);
             string datetime = "2010/08/16";
-            timerloop = Convert.ToDateTime(datetime);
+            timerloop = Convert.ToDateTime(datetime, CultureInfo.InvariantCulture);
         }
 
     }
 
     void OnEnable()
     {
-        // The first tick runs after one second, then every second while enabled.
+        // The first tick runs after one second, then every second; a repeat left from an earlier
+        // enable is dropped first.
+        CancelInvoke("UpdateDailyBonusTimer");
         InvokeRepeating("UpdateDailyBonusTimer", 1, 1);
     }
 
@@ -84,7 +87,7 @@ public class DailyBonusManager : MonoBehaviour
 
         else
         {
-            if (timerloop.DayOfWeek == DayOfWeek.Sunday)
+            if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
             {
                 isTimerOver = true;
                 // On a Sunday, the label and gold icons are switched only on the first tick that
@@ -164,15 +167,15 @@ public class DailyBonusManager : MonoBehaviour
 
         // On Sunday, the first collection keeps the timer over and marks the Sunday bonus taken,
         // so a second bonus can be opened. Only the second collection starts the 24-hour wait.
-        if (timerloop.DayOfWeek == DayOfWeek.Sunday)
+        if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
         {
             if (isSundayBonusCollected)
             {
                 isTimerOver = false;
                 timerloop = DateTime.Now.AddHours(24);
-                // Saved with the current culture's format; Awake parses it back with
-                // Convert.ToDateTime.
-                PlayerPrefs.SetString("LaunchDate", timerloop.ToString());
+                // Saved in the invariant culture's format, which Awake parses back whatever the
+                // device's culture is then.
+                PlayerPrefs.SetString("LaunchDate", timerloop.ToString(CultureInfo.InvariantCulture));
             }
             else
             {
@@ -187,7 +190,7 @@ public class DailyBonusManager : MonoBehaviour
         {
             isTimerOver = false;
             timerloop = DateTime.Now.AddHours(24);
-            PlayerPrefs.SetString("LaunchDate", timerloop.ToString());
+            PlayerPrefs.SetString("LaunchDate", timerloop.ToString(CultureInfo.InvariantCulture));
             dailyBonusHeading.GetComponent<Text>().text =  "DAILY BONUS";
 
         }

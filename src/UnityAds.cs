@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using UnityEngine.Advertisements;
 
 public class UnityAds : MonoBehaviour
@@ -28,9 +29,9 @@ public class UnityAds : MonoBehaviour
             string stamp = DataManager.instance.gameData_Main.rewardLifeTimeStamp;
 
 
-            // The stamp is parsed with the current culture, the same one used when it is written
-            // below.
-            DateTime str = System.Convert.ToDateTime(stamp);
+            // The stamp is parsed with the invariant culture, the same one used when it is written
+            // below, so a change of the device's culture does not break it.
+            DateTime str = System.Convert.ToDateTime(stamp, CultureInfo.InvariantCulture);
             TimeSpan difference = str - System.DateTime.Now;
 
             // The cooldown has ended once the stored time is no longer in the future.
@@ -44,7 +45,7 @@ public class UnityAds : MonoBehaviour
 
                 // Calling this both checks and starts the cooldown, so a true result must lead to
                 // a reward.
-                string timeStamp = System.Convert.ToString(after);
+                string timeStamp = System.Convert.ToString(after, CultureInfo.InvariantCulture);
 
                
                 Debug.Log("reward  :+" + after);
@@ -64,7 +65,7 @@ public class UnityAds : MonoBehaviour
 
             DateTime after = System.DateTime.Now.AddHours(3);
 
-            string timeStamp = System.Convert.ToString(after);
+            string timeStamp = System.Convert.ToString(after, CultureInfo.InvariantCulture);
 
              Debug.Log("reward  :+" + after);
 
@@ -97,8 +98,8 @@ public class UnityAds : MonoBehaviour
             {
                 resultCallback = HandleShowResult,
             };
+            AudioAssistant.main.MuteAllAudio(true);
             Advertisement.Show("rewardedVideo", options);
-            AudioAssistant.main.MuteAllAudio(false);
            
             LifeCounter.instance.ShowLifeDelayed();
 
@@ -194,8 +195,8 @@ public class UnityAds : MonoBehaviour
                 resultCallback = HandleNoRewardsAd,
                 
             };
-            // Uses the same placement as the rewarded path but with a handler that grants nothing.
-            Advertisement.Show("rewardedVideo", options);
+            // Shows the default placement, the one checked above, with a handler that grants nothing.
+            Advertisement.Show(options);
 
         }
     }

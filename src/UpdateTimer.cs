@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,7 +10,8 @@ public class UpdateTimer : MonoBehaviour {
 	public Text adText;
 	// Use this for initialization
 	void OnEnable () {
-		// Ticks every second; each enable adds another repeat.
+		// Ticks every second; a repeat left from an earlier enable is dropped first.
+		CancelInvoke ("OnUpdateTimer");
 		InvokeRepeating ("OnUpdateTimer", 1f, 1f);
 	}
 
@@ -17,7 +19,7 @@ public class UpdateTimer : MonoBehaviour {
 		if (!string.IsNullOrEmpty (DataManager.instance.gameData_Main.rewardLifeTimeStamp)) {
 			// The stored stamp is when the ad becomes available, so a positive gap is time still
 			// to wait.
-			DateTime stateTime = Convert.ToDateTime (DataManager.instance.gameData_Main.rewardLifeTimeStamp);
+			DateTime stateTime = Convert.ToDateTime (DataManager.instance.gameData_Main.rewardLifeTimeStamp, CultureInfo.InvariantCulture);
 			TimeSpan elapsedTime = stateTime - DateTime.Now;
 			if (elapsedTime.TotalSeconds <= 0) {
 				adText.text = String.Format ("Watch AD",elapsedTime.Hours,elapsedTime.Minutes,elapsedTime.Seconds);	

@@ -1,6 +1,7 @@
 // Jobs 11, 12, 13, 14 and 19: the store, coin packs, lives over time, the daily bonus and the
 // rewarded ad; then the rules they rest on.
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -34,7 +35,7 @@ public class StoreTests : GameTest
 	/// <summary>Restarts the game with the daily bonus due at that time (DailyBonusManager reads it at launch).</summary>
 	void RestartWithBonusDue (DateTime due)
 	{
-		PlayerPrefs.SetString ("LaunchDate", due.ToString ());
+		PlayerPrefs.SetString ("LaunchDate", due.ToString (CultureInfo.InvariantCulture));
 		PlayerPrefs.Save ();
 		Start ();
 		Do ("wait 1.2");
@@ -115,7 +116,7 @@ public class StoreTests : GameTest
 		Assert.False (Open ("DailyBonusPopup"));
 		Assert.True (Open ("VisitStorePopup"));
 		Assert.StartsWith ("23:59:", TextOf ("DailyBonusTimer"));
-		DateTime next = Convert.ToDateTime (PlayerPrefs.GetString ("LaunchDate"));
+		DateTime next = Convert.ToDateTime (PlayerPrefs.GetString ("LaunchDate"), CultureInfo.InvariantCulture);
 		Assert.InRange ((next - DateTime.Now).TotalHours, 23.9, 24);
 
 		// A life comes one chest in nine: chests bought until one does, the title's lives label shows it at once.
@@ -318,17 +319,23 @@ public class StoreTests : GameTest
 	}
 
 	[Fact]
-	public void ABonusDueOnSundayGivesASecondOneBeforeTheNextDay ()
+	public void OnlyOnASundayDoesTheBonusComeTwiceWhateverDayItCameDue ()
 	{
+		// Due last Sunday: today's weekday, not that of the end of the wait, decides.
 		DateTime sunday = DateTime.Today.AddDays (-7 - (int)DateTime.Today.DayOfWeek).AddHours (9);
+		bool today = DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
 		RestartWithBonusDue (sunday);
 		Assert.Equal ("BONUS!", TextOf ("DailyBonusTimer"));
 		Do ("click DailyBonusButton");
 		OpenChest (0);
 		Do ("click TapToContinue", "click VisitStoreCloseButton", "wait 1");
-		Assert.Equal ("SUNDAY BONUS", TextOf ("DailyBonusHeading"));
+		Assert.Equal (today ? "SUNDAY BONUS" : "DAILY BONUS", TextOf ("DailyBonusHeading"));
+		if (!today) {
+			Assert.StartsWith ("23:59:", TextOf ("DailyBonusTimer"));
+			return;
+		}
 		Assert.Equal ("BONUS!", TextOf ("DailyBonusTimer"));
-		Assert.Equal (sunday.ToString (), PlayerPrefs.GetString ("LaunchDate"));
+		Assert.Equal (sunday.ToString (CultureInfo.InvariantCulture), PlayerPrefs.GetString ("LaunchDate"));
 
 		int items = StoreManager.instance.powerupCountDict.Values.Sum ();
 		Do ("click DailyBonusButton");

@@ -37,6 +37,12 @@ namespace UnityEngine.Advertisements
             return true;
         }
 
+        /// <summary>Shows the default placement.</summary>
+        public static void Show(ShowOptions showOptions)
+        {
+            Show("default", showOptions);
+        }
+
         public static void Show(string placementId, ShowOptions showOptions)
         {
             ShowResult result = AdsSettings.Result;
