@@ -1140,6 +1140,7 @@ public static class Scenes
 
         leaderboardManager.leaderBoardProgress = Obj("LeaderBoardProgress", page, false);
         leaderboardManager.testCurrentScore = NewText(leaderboardManager.leaderBoardProgress, "LeaderBoardCurrentScore");
+        leaderboardManager.leaderBoardProgressText = NewText(leaderboardManager.leaderBoardProgress, "LeaderBoardProgressText");
 
         NewButton(page, "LeaderBoardBackButton", "Back").On(ui, "ShowPreviousPage");
     }

@@ -9,7 +9,7 @@ public class FBLeaderBoardManager : MonoBehaviour
 
 
     [HideInInspector]
-    public string serverBaseUrl = "http://api.studio.example/API/Game/rest.php?";
+    public string serverBaseUrl = "https://api.studio.example/API/Game/rest.php?";
     [HideInInspector]
     public string loginKeyword = "user.login";
     [HideInInspector]
@@ -169,7 +169,7 @@ public class FBLeaderBoardManager : MonoBehaviour
                         GetLearderBoardFromServer(levelNo, true);
                     }
 
-                    if (levelNo == FBLeaderBoardManager.instance.maxLevel)
+                    if (levelNo > FBLeaderBoardManager.instance.maxLevel)
                     {
                         isLeaderboardDetailsReady = true;
                     }

@@ -11,7 +11,7 @@ public class LeaderboardManger : MonoBehaviour
     public static  LeaderboardManger instance;                    
     IDictionary maxScoreDict;
     public GameObject leaderBoardProgress;
-    Text leaderBoardProgressText;
+    public Text leaderBoardProgressText;
     public Text testCurrentScore;
     int NoofLevels=100;
     void Awake()
