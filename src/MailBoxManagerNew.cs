@@ -702,14 +702,15 @@ public class MailBoxManagerNew : MonoBehaviour {
 
     }
     /// <summary>
-    /// Polls every 5 seconds through the Invoke at the end. If any cast fails or the response lacks
-    /// a field, the exception skips the reschedule and polling stops.
+    /// Polls every 5 seconds through the Invoke at the end. A failed call (no answer to read) goes
+    /// on to the next poll; if a cast fails or a request lacks a field, the exception skips the
+    /// reschedule and polling stops.
     /// </summary>
     private void CheckFBMessageCallback(IGraphResult inFBAPIResult)
     {
-        var myData = Json.Deserialize(inFBAPIResult.RawResult.ToString()) as IDictionary;
+        var myData = Json.Deserialize(inFBAPIResult.RawResult) as IDictionary;
       
-        if (myData.Contains("apprequests"))
+        if (myData != null && myData.Contains("apprequests"))
         {
             var apprequests = myData["apprequests"] as IDictionary;
 

@@ -86,7 +86,12 @@ public class SocialTests : GameTest
 		FacebookAppRequest ask = Sent ("ASK_LIFE_OBJECT_ID").Single ();
 		Assert.Equal (OGActionType.ASKFOR, ask.ActionType);
 
-		Do ("fb-request " + Ann + " Ann rewardDiamond", "fb-request " + Ben + " Ben ASK_LIFE_OBJECT_ID", "wait 5");
+		// A poll that fails on a network error does not end the polling.
+		FacebookAccount.NetworkDown = true;
+		Do ("wait 5");
+		FacebookAccount.NetworkDown = false;
+
+		Do ("fb-request " + Ann + " Ann rewardDiamond", "fb-request " + Ben + " Ben ASK_LIFE_OBJECT_ID", "wait 6");
 		Do ("click GiftTab");
 		Assert.Equal ("Ann has sent you a Gold", TextOf ("GiftRowMessage"));
 		Do ("click GiftRowToggle", "click AcceptButton");

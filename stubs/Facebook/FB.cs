@@ -131,7 +131,7 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
-            object answer = Graph(query, method);
+            object answer = FacebookAccount.NetworkDown ? null : Graph(query, method);
             Debug.Log("[Facebook] API " + method + " " + query);
             Answer(callback, answer);
         }

@@ -44,6 +44,8 @@ namespace Facebook.Unity
         public static List<FacebookUser> Friends = DefaultFriends();
         /// <summary>Set false to make the next logins come back cancelled.</summary>
         public static bool LoginSucceeds = true;
+        /// <summary>Set true to make Graph API calls fail as on a network error, with no answer.</summary>
+        public static bool NetworkDown;
         public static List<FacebookAppRequest> SentRequests = new List<FacebookAppRequest>();
         public static List<FacebookShare> Shares = new List<FacebookShare>();
         /// <summary>Requests friends sent to the player that were not deleted yet.</summary>
@@ -74,6 +76,7 @@ namespace Facebook.Unity
             Player = DefaultPlayer();
             Friends = DefaultFriends();
             LoginSucceeds = true;
+            NetworkDown = false;
             SentRequests.Clear();
             Shares.Clear();
             Inbox.Clear();

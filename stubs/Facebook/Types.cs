@@ -68,6 +68,11 @@ namespace Facebook.Unity
 
         public FacebookResult(object answer)
         {
+            if (answer == null)
+            {
+                Error = "A network error occurred.";
+                return;
+            }
             RawResult = global::MiniJSON.Json.Serialize(answer);
             object parsed = global::MiniJSON.Json.Deserialize(RawResult);
             ResultDictionary = parsed as IDictionary<string, object>;
