@@ -19,6 +19,7 @@ public class AnalyticsEvents : MonoBehaviour
     /// The 0.2 second wait uses scaled time, so it does not finish while timeScale is zero.
     /// </summary>
     IEnumerator MakeClikable() {
+		isButtonPressed = true;
 		yield return new WaitForSeconds (0.2f);
 		isButtonPressed = false;
     }

@@ -26,6 +26,7 @@ public class FBFrndsLevelBased : MonoBehaviour
     private int level;
     private bool canCreateFrame = true;
     private bool hasExpanded;
+    private List<Sprite> loadedPictures = new List<Sprite>();
 
     /// <summary>
     /// Frames are rebuilt only after logout or a user-id change. Otherwise the existing frames are
@@ -240,10 +241,16 @@ public class FBFrndsLevelBased : MonoBehaviour
             Texture2D textFb2 = new Texture2D(width, height, TextureFormat.DXT1, false);
 
             yield return urlToGetPic;
-            // The sprite wraps textFb2, so loading the download into that texture afterwards still
-            // shows up through the sprite.
-            myDP.sprite = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+            // The download is loaded first, so the sprite takes the picture's own size.
             urlToGetPic.LoadImageIntoTexture(textFb2);
+            // The picture loaded into this image before is released.
+            if (loadedPictures.Remove(myDP.sprite))
+            {
+                Destroy(myDP.sprite.texture);
+                Destroy(myDP.sprite);
+            }
+            myDP.sprite = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+            loadedPictures.Add(myDP.sprite);
 
         }
         else
@@ -303,7 +310,7 @@ public class FBFrndsLevelBased : MonoBehaviour
                     LeanTween.moveY(frameImageList[i - 1].rectTransform, frameImageList[i - 1].rectTransform.anchoredPosition.y - 45f, 0.5f);
                     break;
                 case 3:
-                    LeanTween.moveX(frameImageList[i - 1].rectTransform, frameImageList[i - 2].rectTransform.anchoredPosition.x - 45f, 0.5f);
+                    LeanTween.moveX(frameImageList[i - 1].rectTransform, frameImageList[i - 1].rectTransform.anchoredPosition.x - 45f, 0.5f);
                     LeanTween.moveY(frameImageList[i - 1].rectTransform, frameImageList[i - 1].rectTransform.anchoredPosition.y - 45f, 0.5f);
                     break;
                 case 4:

@@ -87,8 +87,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; private set; }
+        public Texture2D texture { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-            => new Sprite { rect = rect, name = texture != null ? texture.name : "" };
+            => new Sprite { rect = rect, texture = texture, name = texture != null ? texture.name : "" };
     }
 
     public class SpriteRenderer : Component
