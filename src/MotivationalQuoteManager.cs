@@ -35,8 +35,7 @@ public class MotivationalQuoteManager : MonoBehaviour
 	}
     string GetDetailsFromFile(string fileName)
     {
-        TextAsset getCompleteJson = Resources.Load(fileName) as TextAsset;
-        string getText = getCompleteJson.text;
-        return getText;
+        TextAsset textAsset = Resources.Load(fileName) as TextAsset;
+        return textAsset.text;
     }
 }

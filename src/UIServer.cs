@@ -777,7 +777,7 @@ public class UIServer : MonoBehaviour
     public void ShowPreviousPage ()
     {
         if (isClicked == false) {
-            StartCoroutine (DelayToStore ());
+            StartCoroutine (DelayToPreviousPage ());
             isClicked = true;
         } else {
             StartCoroutine (ControlAssistant.main.TurnController (true, 0.2f));
@@ -787,7 +787,7 @@ public class UIServer : MonoBehaviour
     }
 
 
-    IEnumerator DelayToStore ()
+    IEnumerator DelayToPreviousPage ()
     {
         yield return new WaitForSeconds (0.5f);
 
