@@ -68,8 +68,8 @@ public class LifeManager : MonoBehaviour
 
 	void Update()                                                                        
 	{
-		if(currentLifeCount > 5) {		
-			currentLifeCount = 5;
+		if(currentLifeCount > MAX_LIFE) {		
+			currentLifeCount = MAX_LIFE;
 		}
 		if (currentLifeCount < MAX_LIFE)     
 		{
@@ -185,9 +185,9 @@ public class LifeManager : MonoBehaviour
 			}
 			 
 		   
-			if (currentLifeCount < 5)                                   
+			if (currentLifeCount < MAX_LIFE)                                   
 			{
-				int seconds = (int)FindRemTime();
+				int seconds = (int)FindSecondsToFullLife();
 				Pushwoosh.Instance.ScheduleLocalNotification("Life fully restored! The sweetness is calling you!", seconds);                  //full life
 				for (int i = 1; i <= 3; i++) {           
 					Pushwoosh.Instance.ScheduleLocalNotification(notificationMessages[UnityEngine.Random.Range(0, notificationMessages.Length)], i * 12 * 60 * 60);		//every 12 hrs
@@ -200,9 +200,9 @@ public class LifeManager : MonoBehaviour
 		}
 	}
 
-	double FindRemTime()
+	double FindSecondsToFullLife()
 	{
-		if (currentLifeCount < 5)
+		if (currentLifeCount < MAX_LIFE)
 			return timeForLife.TotalSeconds * (MAX_LIFE - 1 - currentLifeCount) + FindRemainingTimeInSeconds();           
 		else
 			return FindRemainingTimeInSeconds();     

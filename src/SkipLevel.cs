@@ -12,9 +12,9 @@ public class SkipLevel : MonoBehaviour {
 	void OnEnable () {
 
 		// A missing key reads as 0, so never-played levels count as incomplete.
-		int Play_complt = PlayerPrefs.GetInt ("Complete_" + LevelProfile.main.level);
+		int levelComplete = PlayerPrefs.GetInt ("Complete_" + LevelProfile.main.level);
 
-	if (Play_complt.Equals (0)) {
+	if (levelComplete.Equals (0)) {
 			skipButton.SetActive (true);
 		} else {
 			skipButton.SetActive (false);

@@ -94,10 +94,10 @@ public class StoreManager : MonoBehaviour
 
 		//powerup
 		if (!string.IsNullOrEmpty (DataManager.instance.ReturnString (DataManager.TypeOfCategory.PowerUps))) {
-			string temp = DataManager.instance.ReturnString (DataManager.TypeOfCategory.PowerUps);
+			string powerupsJson = DataManager.instance.ReturnString (DataManager.TypeOfCategory.PowerUps);
 			
-			if (string.IsNullOrEmpty (temp) == false) {
-				tempItemCountDict = Json.Deserialize (temp) as IDictionary;
+			if (string.IsNullOrEmpty (powerupsJson) == false) {
+				tempItemCountDict = Json.Deserialize (powerupsJson) as IDictionary;
 				
 				foreach (string s in tempItemCountDict.Keys) {
 					switch (s)	{
