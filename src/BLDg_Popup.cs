@@ -19,7 +19,7 @@ public class BLDg_Popup : MonoBehaviour
     private int castleNumber;
     private int rewardCount;
     private bool levelEnd;
-    private string str;
+    private string rewardName;
     void OnEnable()
     {
         UpdateText();
@@ -34,13 +34,13 @@ public class BLDg_Popup : MonoBehaviour
             rewarPanel.SetActive(false);
             rewardAlt.SetActive(true);
             reward3Image.gameObject.SetActive(true);
-            str = PopupsManager.rewardNames[0] ?? string.Empty;
+            rewardName = PopupsManager.rewardNames[0] ?? string.Empty;
             reward3Image.sprite = powerUps[0];
-            if (str.Contains("colorFlip"))
+            if (rewardName.Contains("colorFlip"))
                 reward3Image.sprite = powerUps[1];
-            else if (str.Contains("shake"))
+            else if (rewardName.Contains("shake"))
                 reward3Image.sprite = powerUps[2];
-            else if (str.Contains("freeBomb"))
+            else if (rewardName.Contains("freeBomb"))
                 reward3Image.sprite = powerUps[3];
             rewardCount3.text = PopupsManager.rewardQty[0].ToString();
         }
@@ -52,29 +52,29 @@ public class BLDg_Popup : MonoBehaviour
             // name matching no key leaves its slot hidden.
             for (int i = 0; i < PopupsManager.rewardNames.Length; i++)
             {
-                str = PopupsManager.rewardNames[i];
+                rewardName = PopupsManager.rewardNames[i];
                 rewardCount = PopupsManager.rewardQty[i];
                 // Keys are tested in this order with Contains, so a name holding several keys
                 // takes the first match.
-                if (str.Contains("cut"))
+                if (rewardName.Contains("cut"))
                 {
                     rewards[i].gameObject.SetActive(true);
                     rewards[i].GetComponent<Image>().sprite = powerUps[0];
                     rewardcount[i].text = rewardCount.ToString();
                 }
-                else if (str.Contains("colorFlip"))
+                else if (rewardName.Contains("colorFlip"))
                 {
                     rewards[i].gameObject.SetActive(true);
                     rewards[i].GetComponent<Image>().sprite = powerUps[1];
                     rewardcount[i].text = rewardCount.ToString();
                 }
-                else if (str.Contains("shake"))
+                else if (rewardName.Contains("shake"))
                 {
                     rewards[i].gameObject.SetActive(true);
                     rewards[i].GetComponent<Image>().sprite = powerUps[2];
                     rewardcount[i].text = rewardCount.ToString();
                 }
-                else if (str.Contains("freeBomb"))
+                else if (rewardName.Contains("freeBomb"))
                 {
                     rewards[i].gameObject.SetActive(true);
                     rewards[i].GetComponent<Image>().sprite = powerUps[3];
@@ -89,9 +89,9 @@ public class BLDg_Popup : MonoBehaviour
     void OnDisable()
     {
         // Hides every slot so the next enable shows only the rewards that matched.
-        foreach (GameObject scoreLine in rewards)
+        foreach (GameObject reward in rewards)
         {
-            scoreLine.SetActive(false);
+            reward.SetActive(false);
         }
         reward3Image.gameObject.SetActive(false);
 

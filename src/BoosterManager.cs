@@ -204,16 +204,16 @@ public class BoosterManager : MonoBehaviour {
 				PopupsManager.levelNumber = i + 1;
 
 				IList powerupRewardDetails = (IList)rewardlevel ["PowerUps"];
-				foreach (IDictionary powerupName in powerupRewardDetails) {
-					string rewardpowerupName = (string)powerupName ["PowerupName"];
-					int Qty = Convert.ToInt32 (powerupName ["Quantity"]);
+				foreach (IDictionary powerupReward in powerupRewardDetails) {
+					string rewardpowerupName = (string)powerupReward ["PowerupName"];
+					int quantity = Convert.ToInt32 (powerupReward ["Quantity"]);
                     if (rewardCounter < 2) {
                         PopupsManager.rewardNames[rewardCounter] = rewardpowerupName;
-                        PopupsManager.rewardQty[rewardCounter] = Qty;
+                        PopupsManager.rewardQty[rewardCounter] = quantity;
                         rewardCounter++;
                     }
                     
-					StoreManager.instance.IncresePowerupCount (rewardpowerupName, Qty);
+					StoreManager.instance.IncresePowerupCount (rewardpowerupName, quantity);
 					ItemCount.RefreshAll ();
 				}
                 SessionAssistant.main.ShowBuildingUnlockedPage();
@@ -304,8 +304,8 @@ public class BoosterManager : MonoBehaviour {
 	public bool IsPowerupUnlocked(int powerupIndex /* u have to give me the milestone, and i will return locking status*/){
 		_powerupUnlocked = JsonManager.instance.powerupUnlockDict;
 
-		IDictionary rewardLevel = (IDictionary)_powerupUnlocked ["Milestone" + powerupIndex];
-		int lvlNumber = Convert.ToInt32 (rewardLevel ["LevelNumber"]);
+		IDictionary milestone = (IDictionary)_powerupUnlocked ["Milestone" + powerupIndex];
+		int lvlNumber = Convert.ToInt32 (milestone ["LevelNumber"]);
 
         
 		if (lvlNumber < 2) {
@@ -322,8 +322,8 @@ public class BoosterManager : MonoBehaviour {
 	public int GetLevelForPowerup(int powerupIndex){
 		_powerupUnlocked = JsonManager.instance.powerupUnlockDict;
 		// The caller passes the 1-based milestone number; no offset is added here.
-		IDictionary rewardLevel = (IDictionary)_powerupUnlocked ["Milestone" + powerupIndex];
-		int lvlNumber = Convert.ToInt32 (rewardLevel ["LevelNumber"]);
+		IDictionary milestone = (IDictionary)_powerupUnlocked ["Milestone" + powerupIndex];
+		int lvlNumber = Convert.ToInt32 (milestone ["LevelNumber"]);
 		return lvlNumber;
 	}
 

@@ -17,10 +17,10 @@ public class BoosterShake : MonoBehaviour
 
         BoosterManager.instance.SetCurrentBooster (BoosterManager.CurrentBooster.Shake);
         BoosterManager.instance.DisableTouchOnField (false);
-        StartCoroutine (CreatingBombs ());
+        StartCoroutine (Shake ());
     }
     
-    IEnumerator CreatingBombs ()
+    IEnumerator Shake ()
     {
         busy = true;
         yield return StartCoroutine (Utils.WaitFor (() => SessionAssistant.main.CanIWait (), 0.1f));

@@ -19,9 +19,9 @@ public class BuildingManager : MonoBehaviour {
 	}
 
 	public void SetStars(int level, int stars) {
-		int tempStars = System.Convert.ToInt32(JsonManager.instance.starsEarnedList[level]) ;
+		int savedStars = System.Convert.ToInt32(JsonManager.instance.starsEarnedList[level]) ;
 		// Only a higher rating replaces the stored one, so a worse replay never lowers it.
-		if(stars > tempStars) {
+		if(stars > savedStars) {
 			JsonManager.instance.starsEarnedList[level] = stars;
 		}
 		SaveData();

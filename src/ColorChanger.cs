@@ -23,7 +23,7 @@ public class ColorChanger : MonoBehaviour
 	int id;
 	Chip targetChip;
 
-	Vector3 initialTransform;
+	Vector3 initialPosition;
 	int initialId;
 
 	Chip CurrentChip;
@@ -81,7 +81,7 @@ public class ColorChanger : MonoBehaviour
 						if (targetChip.gameObject.GetComponent<SimpleChip> () != null) {
 							state = State.DoAction;
 							// Play is paused from the first valid tap until OK or Cancel resumes
-							// it in JellySelected.
+							// it in CloseBooster.
 							SessionAssistant.main.MatchingCounter ();
 							SessionAssistant.main.isPlaying = false;
 		
@@ -105,7 +105,7 @@ public class ColorChanger : MonoBehaviour
 			// The slot, position and id are recorded only on the first recolor, so Cancel restores
 			// the chip as first tapped, however many taps followed.
 			if (isFirstTime == true) {
-				initialTransform = targetChip.transform.position;
+				initialPosition = targetChip.transform.position;
 				InitialSlot = targetChip.parentSlot.slot;
 				id = targetChip.id;
 				initialId = id;
@@ -154,20 +154,20 @@ public class ColorChanger : MonoBehaviour
 			StoreManager.instance.TakeItem ("colorchanger", 1);
 		}
 
-		JellySelected ();
+		CloseBooster ();
 	}
 	public void CancelButton ()
 	{
 		if (isFirstTime == false) {			
 			// The original chip is spawned first, then the latest recolored chip is destroyed.
-			FieldAssistant.main.GetNewSimpleChip (InitialSlot.x, InitialSlot.y, initialTransform, initialId);
+			FieldAssistant.main.GetNewSimpleChip (InitialSlot.x, InitialSlot.y, initialPosition, initialId);
 			Destroy (CurrentChip.gameObject);
 		}
-		JellySelected ();
+		CloseBooster ();
 				
 	}
 
-	void JellySelected ()
+	void CloseBooster ()
 	{
 		UIServer.main.ShowPage ("Field");		
 		TurnController (true);

@@ -31,31 +31,31 @@ public class ParticleEffects : MonoBehaviour
 
     public void StartSimplePfx(Vector3 pos, int index)
     {
-        GameObject tmpFX = StartSimpleChipFx(index);
+        GameObject fx = StartSimpleChipFx(index);
         // The copy was placed at the origin, so this sum is just pos. Changing that reset changes
         // the final position.
-        tmpFX.transform.position = pos + tmpFX.transform.position;
+        fx.transform.position = pos + fx.transform.position;
     }
 
     public GameObject StartSimpleChipFx(int index)
     {
         // An index past the list end throws. The copy is not destroyed here, so the prefab must
         // end its own lifetime.
-        GameObject tmpFx = (GameObject)Instantiate(simpleChipParticleFX[index]);
-        tmpFx.transform.position = new Vector3(0, 0, 0);
-        tmpFx.SetActive(true);
+        GameObject fx = Instantiate(simpleChipParticleFX[index]);
+        fx.transform.position = new Vector3(0, 0, 0);
+        fx.SetActive(true);
 
         // Only direct children are activated, one level deep.
-        for (int i = 0; i < tmpFx.transform.childCount; i++)
-            tmpFx.transform.GetChild(i).gameObject.SetActive(true);
+        for (int i = 0; i < fx.transform.childCount; i++)
+            fx.transform.GetChild(i).gameObject.SetActive(true);
 
-        return tmpFx;
+        return fx;
     }
 
     public void StartSimpleBombPFX(Vector3 pos, int index)
     {
-        GameObject tmpFX = StartSimpleBombFX(index);
-        tmpFX.transform.position = pos + tmpFX.transform.position;
+        GameObject fx = StartSimpleBombFX(index);
+        fx.transform.position = pos + fx.transform.position;
     }
 
     /// <summary>
@@ -63,49 +63,49 @@ public class ParticleEffects : MonoBehaviour
     /// </summary>
     private GameObject StartSimpleBombFX(int index)
     {
-        GameObject tmpFx = (GameObject)Instantiate(simpleBombParticleFX[index]);
-        tmpFx.transform.position = new Vector3(0, 0, 0);
-        tmpFx.SetActive(true);
+        GameObject fx = Instantiate(simpleBombParticleFX[index]);
+        fx.transform.position = new Vector3(0, 0, 0);
+        fx.SetActive(true);
 
-        for (int i = 0; i < tmpFx.transform.childCount; i++)
-            tmpFx.transform.GetChild(i).gameObject.SetActive(true);
+        for (int i = 0; i < fx.transform.childCount; i++)
+            fx.transform.GetChild(i).gameObject.SetActive(true);
 
-        return tmpFx;
+        return fx;
     }
 
     public void StartHorVertPFX(Vector3 pos, int index)
     {
-        GameObject tmpFX = StartHorVertFX(index);
-        tmpFX.transform.position = pos + tmpFX.transform.position;
+        GameObject fx = StartHorVertFX(index);
+        fx.transform.position = pos + fx.transform.position;
     }
 
     private GameObject StartHorVertFX(int index)
     {
-        GameObject tmpFx = (GameObject)Instantiate(horVertParticleFX[index]);
-        tmpFx.transform.position = new Vector3(0, 0, 0);
-        tmpFx.SetActive(true);
+        GameObject fx = Instantiate(horVertParticleFX[index]);
+        fx.transform.position = new Vector3(0, 0, 0);
+        fx.SetActive(true);
 
-        for (int i = 0; i < tmpFx.transform.childCount; i++)
-            tmpFx.transform.GetChild(i).gameObject.SetActive(true);
+        for (int i = 0; i < fx.transform.childCount; i++)
+            fx.transform.GetChild(i).gameObject.SetActive(true);
 
-        return tmpFx;
+        return fx;
     }
 
     public void ColorBombPFX(Vector3 pos, int index)
     {
-        GameObject tmpFX = StartColorBombFX(index);
-        tmpFX.transform.position = pos + tmpFX.transform.position;
+        GameObject fx = StartColorBombFX(index);
+        fx.transform.position = pos + fx.transform.position;
     }
 
     private GameObject StartColorBombFX(int index)
     {
-        GameObject tmpFx = (GameObject)Instantiate(colorBombParticleFX[index]);
-        tmpFx.transform.position = new Vector3(0, 0, 0);
-        tmpFx.SetActive(true);
+        GameObject fx = Instantiate(colorBombParticleFX[index]);
+        fx.transform.position = new Vector3(0, 0, 0);
+        fx.SetActive(true);
 
-        for (int i = 0; i < tmpFx.transform.childCount; i++)
-            tmpFx.transform.GetChild(i).gameObject.SetActive(true);
+        for (int i = 0; i < fx.transform.childCount; i++)
+            fx.transform.GetChild(i).gameObject.SetActive(true);
 
-        return tmpFx;
+        return fx;
     }
 }

@@ -46,7 +46,7 @@ public class TutorialManager : MonoBehaviour {
 	public int fromX,fromY,toX,toY;
 
 	private GameObject fromObj, toObj;
-	private GameObject handObj_new;
+	private GameObject handClone;
 
     void Awake(){
 		instance = this;	
@@ -464,8 +464,8 @@ public class TutorialManager : MonoBehaviour {
 	/// the slot checks, so it stays unparented when a slot is missing.
 	/// </summary>
 	public void Swipe_Animation(){
-		handObj_new = (GameObject)Instantiate (handObj, Vector2.one,Quaternion.identity);
-		GameObject Slots = GameObject.Find ("Slots");
+		handClone = Instantiate (handObj, Vector2.one,Quaternion.identity);
+		GameObject slots = GameObject.Find ("Slots");
 
 		fromObj = GameObject.Find ("Slot_" + instance.fromX + "x" + instance.fromY);
 		toObj = GameObject.Find ("Slot_" + instance.toX + "x" + instance.toY);
@@ -487,25 +487,25 @@ public class TutorialManager : MonoBehaviour {
 			toObj = GameObject.Find ("Slot_" + instance.toX + "x" + instance.toY);
 		}
 
-		if (Slots != null && fromObj != null && toObj != null) {
-			handObj_new.transform.parent = Slots.transform;
-			handObj_new.transform.localScale = new Vector3 (0.3f, 0.3f, 0.3f);
+		if (slots != null && fromObj != null && toObj != null) {
+			handClone.transform.parent = slots.transform;
+			handClone.transform.localScale = new Vector3 (0.3f, 0.3f, 0.3f);
 			SwipeAnim ();
 		}
 	}
 
 	void SwipeAnim(){
-		handObj_new.transform.position = new Vector3 (fromObj.transform.position.x, fromObj.transform.position.y, fromObj.transform.position.z);
+		handClone.transform.position = new Vector3 (fromObj.transform.position.x, fromObj.transform.position.y, fromObj.transform.position.z);
 		Vector3 targetPos = new Vector3(toObj.transform.position.x, toObj.transform.position.y, toObj.transform.position.z);
 		// Completion restarts the tween from the start, giving an endless loop until
 		// StopAnimation.
-		LeanTween.moveLocal(handObj_new, targetPos, 1).setEase(LeanTweenType.easeInOutSine).setOnComplete(SwipeAnim);
+		LeanTween.moveLocal(handClone, targetPos, 1).setEase(LeanTweenType.easeInOutSine).setOnComplete(SwipeAnim);
 	}
 
 	public void StopAnimation(){
-		if (handObj_new != null) {
-			LeanTween.cancel (handObj_new);
-			Destroy (handObj_new);
+		if (handClone != null) {
+			LeanTween.cancel (handClone);
+			Destroy (handClone);
 		}
 
 	}
