@@ -10,7 +10,7 @@ public class ColorSessionsHandler : MonoBehaviour {
     public Text t3;
     public Sprite[] candies;
     public Color textColor;
-    private bool setTextColor;
+    private bool textColorSet;
 
     void OnEnable()
     {
@@ -33,13 +33,13 @@ public class ColorSessionsHandler : MonoBehaviour {
     {
         // Colour is applied once on the first frame as well, covering enables where OnEnable
         // skipped it.
-        if (!setTextColor)
+        if (!textColorSet)
         {
             t1.color = textColor;
             t1.color = textColor;
             t2.color = textColor;
             t3.color = textColor;
-            setTextColor = true;
+            textColorSet = true;
         }
 
         t1.text = SessionAssistant.main._candy1Count.ToString();

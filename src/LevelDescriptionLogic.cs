@@ -30,7 +30,7 @@ public class LevelDescriptionLogic : MonoBehaviour {
 	public void SaveLevel(LevelButton _levelButton)
 	{		LevelButton.main.previousLevelButton = _levelButton;
 		levelButton = _levelButton;
-		GetButton (levelButton);
+		ShowStarScores (levelButton);
 
 		level = _levelButton.profile.level;
 
@@ -42,11 +42,11 @@ public class LevelDescriptionLogic : MonoBehaviour {
 	public void GetDescription(int level){
 		isFromDescription = true;
 
-		var N = JsonManager.instance.levelList [level-1] as IDictionary;
+		var levelEntry = JsonManager.instance.levelList [level-1] as IDictionary;
 		if (LevelProfile.main.target == FieldTarget.Score || LevelProfile.main.target == FieldTarget.ScoreTimer) {
 			Objectives.SetActive (false);
 			objectivesAlt.SetActive (true);
-			DescriptionAltText.text = N ["Description"].ToString ();
+			DescriptionAltText.text = levelEntry ["Description"].ToString ();
 			if (LevelProfile.main.target == FieldTarget.Score) {
 				objectivesAlt.transform.GetChild (0).gameObject.transform.GetChild (1).gameObject.GetComponent<Image> ().sprite = images [1];			}
 			if (LevelProfile.main.target == FieldTarget.ScoreTimer) {
@@ -56,10 +56,10 @@ public class LevelDescriptionLogic : MonoBehaviour {
 		else {
 			objectivesAlt.SetActive (false);
 			Objectives.SetActive (true);
-			if (N.Contains ("Description")) {
+			if (levelEntry.Contains ("Description")) {
 			
-				DescriptionText.text = N ["Description"].ToString ();
-				Description2Text.text = N ["Description2"].ToString ();
+				DescriptionText.text = levelEntry ["Description"].ToString ();
+				Description2Text.text = levelEntry ["Description2"].ToString ();
 				if (LevelProfile.main.target == FieldTarget.ColorTimer) {
 					Objectives.transform.GetChild (1).gameObject.transform.GetChild (1).gameObject.GetComponent<Image> ().sprite = images [0];
 					Objectives.transform.GetChild (0).gameObject.transform.GetChild (1).gameObject.GetComponent<Image> ().sprite = images [3];
@@ -109,7 +109,7 @@ public class LevelDescriptionLogic : MonoBehaviour {
 		bestScoreValue1.gameObject.SetActive(true);
 		bestScoreValue1.text = bestScore.ToString();
 	}
-	void GetButton(LevelButton button)
+	void ShowStarScores(LevelButton button)
 	{	
 		
 		for (int i = 0; i < scoreStars.Count; i++)

@@ -41,6 +41,6 @@ public class ScoreBar : MonoBehaviour
             current = 0;
         }
         // Fill is progress toward the third-star score. 1500 of 3000 fills half.
-        img.fillAmount = (float)current / (float)max;
+        img.fillAmount = current / (float)max;
     }
 }

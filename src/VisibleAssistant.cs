@@ -25,12 +25,11 @@ public class VisibleAssistant : MonoBehaviour {
             // Each button's bounds are tested every frame in world units against a fixed box from
             // -4 to 4 on x and -6 to 6 on y.
             levelsList[i].GetWorldCorners(corners);
-            // These hold the highest y, lowest y, highest x and lowest x of the corners, whatever
-            // the names say.
-            float topleftY = Mathf.Max(corners.Select(c => c.y).ToArray());
-            float topright = Mathf.Min(corners.Select(c => c.y).ToArray());
-            float bottomleftX = Mathf.Max(corners.Select(c => c.x).ToArray());
-            float bottomleftY = Mathf.Min(corners.Select(c => c.x).ToArray());
+            // The highest y, lowest y, highest x and lowest x of the corners.
+            float maxY = Mathf.Max(corners.Select(c => c.y).ToArray());
+            float minY = Mathf.Min(corners.Select(c => c.y).ToArray());
+            float maxX = Mathf.Max(corners.Select(c => c.x).ToArray());
+            float minX = Mathf.Min(corners.Select(c => c.x).ToArray());
 
             // The rays only mark the box edges in the Scene view.
             Debug.DrawRay(new Vector3(4f, -6, 90), Vector3.up *1, Color.grey);
@@ -43,7 +42,7 @@ public class VisibleAssistant : MonoBehaviour {
 
             // A button is hidden once any part of it leaves the box, e.g. a top edge at y 6.2
             // hides it even if the rest is inside.
-            if (topleftY > 6 | topright < -6 | (bottomleftX > 4f | bottomleftY < -4f))
+            if (maxY > 6 | minY < -6 | (maxX > 4f | minX < -4f))
             {
                     levelsList[i].gameObject.SetActive(false);
                 
