@@ -100,9 +100,9 @@ public static class SceneKit
                 {
                     if (f.IsDefined(typeof(HideInInspector), false) || (v as UnityEngine.Object) != null)
                         continue;
-                    UnityEngine.Object ph = Placeholder(ft, f.Name, c.gameObject);
-                    if (ph != null)
-                        f.SetValue(c, ph);
+                    UnityEngine.Object placeholder = Placeholder(ft, f.Name, c.gameObject);
+                    if (placeholder != null)
+                        f.SetValue(c, placeholder);
                     continue;
                 }
                 if (v != null)

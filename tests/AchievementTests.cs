@@ -1,4 +1,4 @@
-// Jobs 15, 20, 21 and 22: achievements; rate the app, info and quotes; analytics; the small
+// Achievements; rate the app, info and quotes; analytics; the small
 // screen widgets. Then AchievmentManager's rules and DisplayParticularDetails.hexToColor.
 using System.Collections;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ public class AchievementTests : GameTest
 		return Commands.Find ("AchievementNotification").GetComponent<RectTransform> ().anchoredPosition.y;
 	}
 
-	// ---- job 15 -----------------------------------------------------------------------------
+	// ---- achievements -----------------------------------------------------------------------
 
 	[Fact]
 	public void UnlocksSlideInTurnAndTheScreenShowsAndClaimsThemOnce ()
@@ -107,7 +107,7 @@ public class AchievementTests : GameTest
 		Assert.Equal (60, Coins ());
 	}
 
-	// ---- job 20 -----------------------------------------------------------------------------
+	// ---- rate the app, info and quotes ------------------------------------------------------
 
 	[Fact]
 	public void RatingOpensTheStorePageAndIsRememberedInfoAndQuotesShow ()
@@ -143,7 +143,7 @@ public class AchievementTests : GameTest
 		Assert.Equal (1, PlayerPrefs.GetInt ("RateTheApp"));
 	}
 
-	// ---- job 21 -----------------------------------------------------------------------------
+	// ---- analytics --------------------------------------------------------------------------
 
 	static Dictionary<string, string> Event (int from, string name, string key, string value)
 	{
@@ -177,7 +177,7 @@ public class AchievementTests : GameTest
 		Assert.Equal ("20000", Event (from, "af_level_achieved", "af_level", "2") ["af_score"]);
 	}
 
-	// ---- job 22 -----------------------------------------------------------------------------
+	// ---- the small screen widgets -----------------------------------------------------------
 
 	static RectTransform Rect (string name)
 	{

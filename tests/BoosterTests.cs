@@ -1,4 +1,4 @@
-// Jobs 8, 9 and 10: boosters, the column bomb and the tutorial hints, on a real board; then blocks.
+// Boosters, the column bomb and the tutorial hints, on a real board; then blocks.
 using System.Collections;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 3 to 7: pick a level, play it, win, lose and revive or quit, pause, resume and skip; then
+// Pick a level, play it, win, lose and revive or quit, pause, resume and skip; then
 // the rules they rest on: moves, swaps, refill, each goal's win and lose, revive, skip, stars.
 using System;
 using System.Collections;
@@ -34,7 +34,7 @@ public class PlayTests : GameTest
 		return Convert.ToInt32 (JsonManager.instance.starsEarnedList [level]);
 	}
 
-	/// <summary>Opens level n on the map (the levels before it saved complete) and presses Play.</summary>
+	/// <summary>Opens the level on the map (the levels before it saved complete) and presses Play.</summary>
 	void Play (int level, bool tutorial = false)
 	{
 		for (int i = 1; i < level; i++)
@@ -133,7 +133,7 @@ public class PlayTests : GameTest
 		Assert.False (S.HasMatch ());
 	}
 
-	// ---- one test a job ----------------------------------------------------------------
+	// ---- pick, play, win, lose and revive, pause and skip ------------------------------
 
 	[Fact]
 	public void PickingALevelShowsItsObjectiveTargetBestScoreAndStars ()
@@ -367,8 +367,8 @@ public class PlayTests : GameTest
 		Assert.Equal (timer ? "Time is up!" : "Out of moves!", TextOf ("LoseFailText"));
 		if (jelly) {
 			// The jellies destroyed count toward the 1000-jelly achievement, the ones left do not.
-			IDictionary a = (IDictionary)((IDictionary)DataManager.instance.AchievementDetails_Main ["AchievementDetails"]) ["Achievement_9"];
-			Assert.Equal ((p.jellies.Count (j => j) - left).ToString (), a ["Count"].ToString ());
+			IDictionary achievement = (IDictionary)((IDictionary)DataManager.instance.AchievementDetails_Main ["AchievementDetails"]) ["Achievement_9"];
+			Assert.Equal ((p.jellies.Count (j => j) - left).ToString (), achievement ["Count"].ToString ());
 		}
 
 		// A revive gives 5 moves or 10 seconds and doubles the price.

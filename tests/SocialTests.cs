@@ -1,4 +1,4 @@
-// Jobs 16, 17 and 18: Facebook login, logout, share and invite; the mailbox; friends' leaderboard
+// Facebook login, logout, share and invite; the mailbox; friends' leaderboard
 // and friends on the map, with the Facebook and game server stand-ins.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1 and 2: start the game, move between screens and popups.
+// Start the game, move between screens and popups.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 11, 12, 13, 14 and 19: the store, coin packs, lives over time, the daily bonus and the
+// The store, coin packs, lives over time, the daily bonus and the
 // rewarded ad; then the rules they rest on.
 using System;
 using System.Globalization;
@@ -47,7 +47,7 @@ public class StoreTests : GameTest
 		Do ("click Chest" + chest, "wait 6");
 	}
 
-	// ---- one test a job ----------------------------------------------------------------
+	// ---- the store, coin packs, lives, the daily bonus and the rewarded ad -------------
 
 	[Fact]
 	public void StoreSellsAnUnlockedPowerupForCoinsAndKeepsItAfterRestart ()
@@ -323,14 +323,14 @@ public class StoreTests : GameTest
 	{
 		// Due last Sunday: today's weekday, not that of the end of the wait, decides.
 		DateTime sunday = DateTime.Today.AddDays (-7 - (int)DateTime.Today.DayOfWeek).AddHours (9);
-		bool today = DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
+		bool sundayToday = DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
 		RestartWithBonusDue (sunday);
 		Assert.Equal ("BONUS!", TextOf ("DailyBonusTimer"));
 		Do ("click DailyBonusButton");
 		OpenChest (0);
 		Do ("click TapToContinue", "click VisitStoreCloseButton", "wait 1");
-		Assert.Equal (today ? "SUNDAY BONUS" : "DAILY BONUS", TextOf ("DailyBonusHeading"));
-		if (!today) {
+		Assert.Equal (sundayToday ? "SUNDAY BONUS" : "DAILY BONUS", TextOf ("DailyBonusHeading"));
+		if (!sundayToday) {
 			Assert.StartsWith ("23:59:", TextOf ("DailyBonusTimer"));
 			return;
 		}

@@ -206,32 +206,32 @@ namespace Facebook.Unity
 
         static Dictionary<string, object> UserObject(FacebookUser user, string fields)
         {
-            Dictionary<string, object> obj = new Dictionary<string, object>();
+            Dictionary<string, object> userObject = new Dictionary<string, object>();
             foreach (string field in SplitFields(fields))
             {
                 string name = FieldName(field);
                 switch (name)
                 {
                     case "id":
-                        obj["id"] = user.Id;
+                        userObject["id"] = user.Id;
                         break;
                     case "name":
-                        obj["name"] = user.Name;
+                        userObject["name"] = user.Name;
                         break;
                     case "friends":
                         if (user == FacebookAccount.Player)
-                            obj["friends"] = FriendsEdge(SubFields(field));
+                            userObject["friends"] = FriendsEdge(SubFields(field));
                         break;
                     case "apprequests":
                         // Graph leaves the field out when there is nothing in it.
                         if (user == FacebookAccount.Player && FacebookAccount.Inbox.Count > 0)
-                            obj["apprequests"] = RequestsEdge();
+                            userObject["apprequests"] = RequestsEdge();
                         break;
                 }
             }
-            if (!obj.ContainsKey("id"))
-                obj["id"] = user.Id;
-            return obj;
+            if (!userObject.ContainsKey("id"))
+                userObject["id"] = user.Id;
+            return userObject;
         }
 
         static Dictionary<string, object> FriendsEdge(string fields)

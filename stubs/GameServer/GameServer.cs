@@ -349,7 +349,7 @@ namespace GameServerStub
 
         Dictionary<string, object> PendingTransactions(User user)
         {
-            Dictionary<string, object> list = new Dictionary<string, object>();
+            Dictionary<string, object> pending = new Dictionary<string, object>();
             foreach (Transaction t in transactions)
             {
                 if (t.FbId != user.FbId || t.Done)
@@ -357,10 +357,10 @@ namespace GameServerStub
                 Dictionary<string, object> row = new Dictionary<string, object>();
                 row["user_store_transaction_id"] = t.Id;
                 row["diamond_count"] = t.Coins;
-                list[list.Count.ToString()] = row;
+                pending[pending.Count.ToString()] = row;
             }
             Dictionary<string, object> msg = new Dictionary<string, object>();
-            msg["user_store_transaction"] = list;
+            msg["user_store_transaction"] = pending;
             return msg;
         }
 

@@ -82,10 +82,10 @@ namespace UnityEngine
                     if (co.stack.Count == 0) { Finish(co); return; }
                     continue;           // a nested IEnumerator ended: its caller goes on at once
                 }
-                object y = co.stack.Peek().Current;
+                object yielded = co.stack.Peek().Current;
                 co.waitFor = null; co.resumeAt = 0; co.endOfFrame = false;
                 co.resumeFrame = Time.frameCount + 1;
-                switch (y)
+                switch (yielded)
                 {
                     case WaitForSeconds w: co.resumeAt = Time.timeD + w.seconds; break;
                     case WaitForEndOfFrame _:
@@ -93,8 +93,8 @@ namespace UnityEngine
                         co.resumeFrame = Engine.inFrame && !Engine.pastEndOfFrame ? Time.frameCount : Time.frameCount + 1;
                         break;
                     case Coroutine c: if (!c.done) { co.waitFor = c; co.resumeFrame = Time.frameCount; } break;
-                    case CustomYieldInstruction _: co.waitFor = y; break;
-                    case AsyncOperation _: co.waitFor = y; break;
+                    case CustomYieldInstruction _: co.waitFor = yielded; break;
+                    case AsyncOperation _: co.waitFor = yielded; break;
                     case IEnumerator nested: co.stack.Push(nested); continue;
                 }
                 return;
