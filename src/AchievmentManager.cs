@@ -75,7 +75,7 @@ public class AchievmentManager : MonoBehaviour
 	[HideInInspector]
 	public bool canCountThisLevel = true;
 
-	private GameObject backUp;
+	private GameObject shownNotification;
 
 	private bool animationProgress;
 
@@ -112,22 +112,21 @@ public class AchievmentManager : MonoBehaviour
 
 	public void PlayerRevivedGame()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_19"] as IDictionary;
+		IDictionary reviveAchievement = achievementsDetails["Achievement_19"] as IDictionary;
 		// Counts are stored as text, so each update parses the value, changes it and writes it
 		// back as a string.
-		num = int.Parse(dictionary["Count"].ToString());
-		num++;
+		int reviveCount = int.Parse(reviveAchievement["Count"].ToString());
+		reviveCount++;
 		// On the tenth revive the counter returns to zero, so the achievement can fire again every
 		// ten revives. For example, a stored "9" becomes 10, the achievement fires, and "0" is
 		// saved.
-		if (num == 10)
+		if (reviveCount == 10)
 		{
 			CheckForRecurringAchievements(19);
-			num = 0;
+			reviveCount = 0;
 		}
-		dictionary["Count"] = num.ToString();
+		reviveAchievement["Count"] = reviveCount.ToString();
 		StoreData();
 	}
 
@@ -158,20 +157,19 @@ public class AchievmentManager : MonoBehaviour
 
 	public void ReceivedGift()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_15"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		num++;
-		dictionary["Count"] = num.ToString();
+		IDictionary giftAchievement = achievementsDetails["Achievement_15"] as IDictionary;
+		int giftCount = int.Parse(giftAchievement["Count"].ToString());
+		giftCount++;
+		giftAchievement["Count"] = giftCount.ToString();
 		StoreData();
 		// The raised count is saved first. On reaching 10 it is zeroed and saved again, so the
 		// gift achievement repeats every ten gifts.
-		if (num == 10)
+		if (giftCount == 10)
 		{
 			CheckForRecurringAchievements(15);
-			num = 0;
-			dictionary["Count"] = num.ToString();
+			giftCount = 0;
+			giftAchievement["Count"] = giftCount.ToString();
 			StoreData();
 		}
 	}
@@ -298,84 +296,84 @@ public class AchievmentManager : MonoBehaviour
 	public void AddWonMatchJellyBlock()
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_9"] as IDictionary;
-		IDictionary dictionary2 = achievementsDetails["Achievement_10"] as IDictionary;
-		int num = int.Parse(dictionary["Count"].ToString());
-		int num2 = int.Parse(dictionary2["Count"].ToString());
+		IDictionary jellyAchievement = achievementsDetails["Achievement_9"] as IDictionary;
+		IDictionary blockAchievement = achievementsDetails["Achievement_10"] as IDictionary;
+		int jellyTotal = int.Parse(jellyAchievement["Count"].ToString());
+		int blockTotal = int.Parse(blockAchievement["Count"].ToString());
 		// Once the stored total reaches 1000, a level's jellies are no longer added, so the
 		// achievement fires only on the crossing. For example, 990 + 15 = 1005 fires achievement
 		// 9, saves 1005, and later wins leave it at 1005.
-		if (num < 1000)
+		if (jellyTotal < 1000)
 		{
-			num += winJellyCount;
-			if (num >= 1000)
+			jellyTotal += winJellyCount;
+			if (jellyTotal >= 1000)
 			{
 				CheckForRecurringAchievements(9);
 			}
 		}
-		if (num2 < 500)
+		if (blockTotal < 500)
 		{
-			num2 += winBlockCount;
-			if (num2 >= 500)
+			blockTotal += winBlockCount;
+			if (blockTotal >= 500)
 			{
 				CheckForRecurringAchievements(10);
 			}
 		}
-		dictionary["Count"] = num.ToString();
-		dictionary2["Count"] = num2.ToString();
+		jellyAchievement["Count"] = jellyTotal.ToString();
+		blockAchievement["Count"] = blockTotal.ToString();
 		StoreData();
 	}
 
 	public void AddLoseMatchJellyBlock()
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_9"] as IDictionary;
-		IDictionary dictionary2 = achievementsDetails["Achievement_10"] as IDictionary;
-		int num = int.Parse(dictionary["Count"].ToString());
-		int num2 = int.Parse(dictionary2["Count"].ToString());
-		if (num < 1000)
+		IDictionary jellyAchievement = achievementsDetails["Achievement_9"] as IDictionary;
+		IDictionary blockAchievement = achievementsDetails["Achievement_10"] as IDictionary;
+		int jellyTotal = int.Parse(jellyAchievement["Count"].ToString());
+		int blockTotal = int.Parse(blockAchievement["Count"].ToString());
+		if (jellyTotal < 1000)
 		{
 			// On a loss, the leftover count is subtracted from the level's counter. For example,
 			// 30 counted with 5 left adds 25.
-			num += winJellyCount - loseJellycount;
-			if (num >= 1000)
+			jellyTotal += winJellyCount - loseJellycount;
+			if (jellyTotal >= 1000)
 			{
 				CheckForRecurringAchievements(9);
 			}
 		}
-		if (num2 < 500)
+		if (blockTotal < 500)
 		{
-			num2 += winBlockCount - loseBlockcount;
-			if (num2 >= 500)
+			blockTotal += winBlockCount - loseBlockcount;
+			if (blockTotal >= 500)
 			{
 				CheckForRecurringAchievements(10);
 			}
 		}
-		dictionary["Count"] = num.ToString();
-		dictionary2["Count"] = num2.ToString();
+		jellyAchievement["Count"] = jellyTotal.ToString();
+		blockAchievement["Count"] = blockTotal.ToString();
 		StoreData();
 		// Achievement 7 records each level lost with exactly one jelly remaining, and each level
 		// is recorded only once.
-		IDictionary dictionary3 = achievementsDetails["Achievement_7"] as IDictionary;
-		IList list = dictionary3["PlayedLevels"] as IList;
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		IDictionary oneJellyLeftAchievement = achievementsDetails["Achievement_7"] as IDictionary;
+		IList savedLevels = oneJellyLeftAchievement["PlayedLevels"] as IList;
+		List<int> levelNumbers = new List<int>();
+		for (int i = 0; i < savedLevels.Count; i++)
 		{
-			list2.Add(Convert.ToInt32(list[i].ToString()));
+			levelNumbers.Add(Convert.ToInt32(savedLevels[i].ToString()));
 		}
-		if (list2.Contains(LevelProfile.main.level))
+		if (levelNumbers.Contains(LevelProfile.main.level))
 		{
 			isPlayedAlready = true;
 		}
 		if (!isPlayedAlready && loseJellycount == 1)
 		{
-			list2.Add(LevelProfile.main.level);
+			levelNumbers.Add(LevelProfile.main.level);
 			// The saved list is cleared and refilled from the int copy, so it holds ints whatever
 			// type the loaded entries had.
-			list.Clear();
-			for (int j = 0; j < list2.Count; j++)
+			savedLevels.Clear();
+			for (int j = 0; j < levelNumbers.Count; j++)
 			{
-				list.Add(list2[j]);
+				savedLevels.Add(levelNumbers[j]);
 			}
 			StoreData();
 			CheckForAchievements(7);
@@ -384,16 +382,15 @@ public class AchievmentManager : MonoBehaviour
 
 	public void PlayerIsLoosing()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_6"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		num++;
-		dictionary["Count"] = num.ToString();
+		IDictionary lossAchievement = achievementsDetails["Achievement_6"] as IDictionary;
+		int lossCount = int.Parse(lossAchievement["Count"].ToString());
+		lossCount++;
+		lossAchievement["Count"] = lossCount.ToString();
 		StoreData();
 		// Fires on the tenth loss, then ResetLooseCount zeroes the counter so the streak starts
 		// over.
-		if (num == 10)
+		if (lossCount == 10)
 		{
 			CheckForRecurringAchievements(6);
 			ResetLooseCount();
@@ -403,25 +400,25 @@ public class AchievmentManager : MonoBehaviour
 	public void UpdateLevelCountHistroy()
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_18"] as IDictionary;
-		IList list = dictionary["PlayedLevels"] as IList;
+		IDictionary allLevelsAchievement = achievementsDetails["Achievement_18"] as IDictionary;
+		IList savedLevels = allLevelsAchievement["PlayedLevels"] as IList;
 		canCountThisLevel = true;
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		List<int> levelNumbers = new List<int>();
+		for (int i = 0; i < savedLevels.Count; i++)
 		{
-			list2.Add(Convert.ToInt32(list[i].ToString()));
+			levelNumbers.Add(Convert.ToInt32(savedLevels[i].ToString()));
 		}
-		if (list2.Contains(LevelProfile.main.level))
+		if (levelNumbers.Contains(LevelProfile.main.level))
 		{
 			canCountThisLevel = false;
 		}
 		if (canCountThisLevel)
 		{
-			list2.Add(LevelProfile.main.level);
-			list.Clear();
-			for (int j = 0; j < list2.Count; j++)
+			levelNumbers.Add(LevelProfile.main.level);
+			savedLevels.Clear();
+			for (int j = 0; j < levelNumbers.Count; j++)
 			{
-				list.Add(list2[j]);
+				savedLevels.Add(levelNumbers[j]);
 			}
 			StoreData();
 		}
@@ -429,7 +426,7 @@ public class AchievmentManager : MonoBehaviour
 		// it false and stops the loop.
 		for (int k = 1; k <= 100; k++)
 		{
-			if (list2.Contains(k))
+			if (levelNumbers.Contains(k))
 			{
 				isCompletedAllLevels = true;
 				continue;
@@ -448,9 +445,9 @@ public class AchievmentManager : MonoBehaviour
 	private void resetList()
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_18"] as IDictionary;
-		IList list = dictionary["PlayedLevels"] as IList;
-		list.Clear();
+		IDictionary allLevelsAchievement = achievementsDetails["Achievement_18"] as IDictionary;
+		IList savedLevels = allLevelsAchievement["PlayedLevels"] as IList;
+		savedLevels.Clear();
 		StoreData();
 	}
 
@@ -469,19 +466,18 @@ public class AchievmentManager : MonoBehaviour
 
 	public void DetonatedBomb()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_8"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		num++;
-		dictionary["Count"] = num.ToString();
+		IDictionary bombAchievement = achievementsDetails["Achievement_8"] as IDictionary;
+		int detonationCount = int.Parse(bombAchievement["Count"].ToString());
+		detonationCount++;
+		bombAchievement["Count"] = detonationCount.ToString();
 		StoreData();
 		// Fires every 500 detonations, then the count returns to zero.
-		if (num == 500)
+		if (detonationCount == 500)
 		{
 			CheckForRecurringAchievements(8);
-			num = 0;
-			dictionary["Count"] = num.ToString();
+			detonationCount = 0;
+			bombAchievement["Count"] = detonationCount.ToString();
 			StoreData();
 		}
 	}
@@ -493,12 +489,11 @@ public class AchievmentManager : MonoBehaviour
 	public void CheckForAchievements(int i)
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_" + i] as IDictionary;
-		bool flag = Convert.ToBoolean(dictionary["isCompleted"].ToString());
-		if (!flag)
+		IDictionary achievement = achievementsDetails["Achievement_" + i] as IDictionary;
+		if (!Convert.ToBoolean(achievement["isCompleted"].ToString()))
 		{
 			DisplayAchievementPopup("Achievement_" + i);
-			dictionary["isCompleted"] = true.ToString();
+			achievement["isCompleted"] = true.ToString();
 			StoreData();
 		}
 	}
@@ -511,26 +506,26 @@ public class AchievmentManager : MonoBehaviour
 	public void CheckForRecurringAchievements(int i)
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_" + i] as IDictionary;
-		bool flag = Convert.ToBoolean(dictionary["isCompleted"].ToString());
-		bool flag2 = Convert.ToBoolean(dictionary["isRecurring"].ToString());
-		bool flag3 = Convert.ToBoolean(dictionary["isclaimed"].ToString());
+		IDictionary achievement = achievementsDetails["Achievement_" + i] as IDictionary;
+		bool isCompleted = Convert.ToBoolean(achievement["isCompleted"].ToString());
+		bool isRecurring = Convert.ToBoolean(achievement["isRecurring"].ToString());
+		bool isClaimed = Convert.ToBoolean(achievement["isclaimed"].ToString());
 		// The two branches need opposite values of the recurring flag, so at most one runs per
 		// call.
-		if (flag2 && flag3)
+		if (isRecurring && isClaimed)
 		{
 			DisplayAchievementPopup("Achievement_" + i);
-			dictionary["isCompleted"] = true.ToString();
-			dictionary["isRecurring"] = true.ToString();
-			dictionary["isclaimed"] = false.ToString();
+			achievement["isCompleted"] = true.ToString();
+			achievement["isRecurring"] = true.ToString();
+			achievement["isclaimed"] = false.ToString();
 			StoreData();
 		}
-		if (!flag2 && !flag)
+		if (!isRecurring && !isCompleted)
 		{
 			DisplayAchievementPopup("Achievement_" + i);
-			dictionary["isCompleted"] = true.ToString();
-			dictionary["isRecurring"] = true.ToString();
-			dictionary["isclaimed"] = false.ToString();
+			achievement["isCompleted"] = true.ToString();
+			achievement["isRecurring"] = true.ToString();
+			achievement["isclaimed"] = false.ToString();
 			StoreData();
 		}
 	}
@@ -546,36 +541,35 @@ public class AchievmentManager : MonoBehaviour
 	/// </summary>
 	public void PlayerWonWithOutLoosing()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_2"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		IList list = dictionary["PlayedLevels"] as IList;
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		IDictionary winStreakAchievement = achievementsDetails["Achievement_2"] as IDictionary;
+		int winCount = int.Parse(winStreakAchievement["Count"].ToString());
+		IList savedLevels = winStreakAchievement["PlayedLevels"] as IList;
+		List<int> levelNumbers = new List<int>();
+		for (int i = 0; i < savedLevels.Count; i++)
 		{
-			list2.Add(Convert.ToInt32(list[i].ToString()));
+			levelNumbers.Add(Convert.ToInt32(savedLevels[i].ToString()));
 		}
-		if (list2.Contains(LevelProfile.main.level))
+		if (levelNumbers.Contains(LevelProfile.main.level))
 		{
 			isWinning = false;
 		}
 		if (isWinning)
 		{
-			num++;
-			dictionary["Count"] = num.ToString();
-			list2.Add(LevelProfile.main.level);
-			list.Clear();
-			for (int j = 0; j < list2.Count; j++)
+			winCount++;
+			winStreakAchievement["Count"] = winCount.ToString();
+			levelNumbers.Add(LevelProfile.main.level);
+			savedLevels.Clear();
+			for (int j = 0; j < levelNumbers.Count; j++)
 			{
-				list.Add(list2[j]);
+				savedLevels.Add(levelNumbers[j]);
 			}
 			StoreData();
-			if (num == 10)
+			if (winCount == 10)
 			{
 				CheckForRecurringAchievements(2);
 			}
-			if (num == 20)
+			if (winCount == 20)
 			{
 				CheckForRecurringAchievements(3);
 				ResetContinousWinWithoutLifeLost();
@@ -586,28 +580,28 @@ public class AchievmentManager : MonoBehaviour
 	public void PlayerWon3Stars()
 	{
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_1"] as IDictionary;
-		IList list = dictionary["PlayedLevels"] as IList;
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		IDictionary threeStarAchievement = achievementsDetails["Achievement_1"] as IDictionary;
+		IList savedLevels = threeStarAchievement["PlayedLevels"] as IList;
+		List<int> levelNumbers = new List<int>();
+		for (int i = 0; i < savedLevels.Count; i++)
 		{
-			list2.Add(Convert.ToInt32(list[i].ToString()));
+			levelNumbers.Add(Convert.ToInt32(savedLevels[i].ToString()));
 		}
-		if (list2.Contains(LevelProfile.main.level))
+		if (levelNumbers.Contains(LevelProfile.main.level))
 		{
 			isDifferntlevel = false;
 		}
 		if (isDifferntlevel)
 		{
-			list2.Add(LevelProfile.main.level);
-			list.Clear();
-			for (int j = 0; j < list2.Count; j++)
+			levelNumbers.Add(LevelProfile.main.level);
+			savedLevels.Clear();
+			for (int j = 0; j < levelNumbers.Count; j++)
 			{
-				list.Add(list2[j]);
+				savedLevels.Add(levelNumbers[j]);
 			}
 			StoreData();
 		}
-		int num = 0;
+		int levelsInARow = 0;
 		if (isDifferntlevel)
 		{
 			// Counts consecutive three-star levels starting from level 1 and stops at the first
@@ -615,18 +609,18 @@ public class AchievmentManager : MonoBehaviour
 			// This runs only when the current level is newly added.
 			for (int k = 1; k < 101; k++)
 			{
-				if (list2.Contains(k))
+				if (levelNumbers.Contains(k))
 				{
-					num++;
-					if (num == 10)
+					levelsInARow++;
+					if (levelsInARow == 10)
 					{
 						CheckForAchievements(1);
 					}
-					if (num == 50)
+					if (levelsInARow == 50)
 					{
 						CheckForAchievements(4);
 					}
-					if (num == 100)
+					if (levelsInARow == 100)
 					{
 						CheckForAchievements(5);
 					}
@@ -649,12 +643,11 @@ public class AchievmentManager : MonoBehaviour
 
 	public void ResetLooseCount()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_6"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		num = 0;
-		dictionary["Count"] = num.ToString();
+		IDictionary lossAchievement = achievementsDetails["Achievement_6"] as IDictionary;
+		int lossCount = int.Parse(lossAchievement["Count"].ToString());
+		lossCount = 0;
+		lossAchievement["Count"] = lossCount.ToString();
 		StoreData();
 		isLoosing = true;
 	}
@@ -669,14 +662,13 @@ public class AchievmentManager : MonoBehaviour
 
 	public void ResetContinousWinWithoutLifeLost()
 	{
-		int num = 0;
 		achievementsDetails = achievementDict["AchievementDetails"] as IDictionary;
-		IDictionary dictionary = achievementsDetails["Achievement_2"] as IDictionary;
-		num = int.Parse(dictionary["Count"].ToString());
-		IList list = dictionary["PlayedLevels"] as IList;
-		num = 0;
-		dictionary["Count"] = num.ToString();
-		list.Clear();
+		IDictionary winStreakAchievement = achievementsDetails["Achievement_2"] as IDictionary;
+		int winCount = int.Parse(winStreakAchievement["Count"].ToString());
+		IList savedLevels = winStreakAchievement["PlayedLevels"] as IList;
+		winCount = 0;
+		winStreakAchievement["Count"] = winCount.ToString();
+		savedLevels.Clear();
 		StoreData();
 	}
 
@@ -774,11 +766,11 @@ public class AchievmentManager : MonoBehaviour
 	/// Each popup is created immediately but waits in the queue; only the head of the list is ever
 	/// on screen.
 	/// </summary>
-	public void CreateNotification(string achievemenContent_0, string achievementTitle_0, int value)
+	public void CreateNotification(string content, string title, int iconIndex)
 	{
-		GameObject gameObject = Instantiate(achievementPopup, Vector3.zero, Quaternion.identity) as GameObject;
-		gameObject.GetComponent<AchievementNotificationField>().SetData(achievemenContent_0, achievementTitle_0, value);
-		notifications.Add(gameObject);
+		GameObject notification = Instantiate(achievementPopup, Vector3.zero, Quaternion.identity);
+		notification.GetComponent<AchievementNotificationField>().SetData(content, title, iconIndex);
+		notifications.Add(notification);
 		CheckNotification();
 	}
 
@@ -788,7 +780,7 @@ public class AchievmentManager : MonoBehaviour
 		// calls back here.
 		if (!animationProgress && notifications.Count > 0)
 		{
-			backUp = notifications[0];
+			shownNotification = notifications[0];
 			notifications[0].transform.parent = achievementNotifictn.transform;
 			notifications[0].transform.localScale = Vector3.one;
 			// Vector3 is a value type, so the position changes only when it is assigned back to
@@ -804,18 +796,18 @@ public class AchievmentManager : MonoBehaviour
 	private void ShowNotification()
 	{
 		animationProgress = true;
-		RectTransform component = achievementNotifictn.GetComponent<RectTransform>();
+		RectTransform panelRect = achievementNotifictn.GetComponent<RectTransform>();
 		AudioAssistant.Shot("AchievementUnlocked");
 		// The panel slides in over 0.5 s. HideNotification runs 3 s after the start, so the popup
 		// rests for about 2.5 s.
-		LeanTween.moveY(component, -30f, 0.5f).setEase(LeanTweenType.easeInOutSine);
+		LeanTween.moveY(panelRect, -30f, 0.5f).setEase(LeanTweenType.easeInOutSine);
 		Invoke("HideNotification", 3f);
 	}
 
 	private void HideNotification()
 	{
-		RectTransform component = achievementNotifictn.GetComponent<RectTransform>();
-		LeanTween.moveY(component, 180f, 0.5f).setEase(LeanTweenType.easeInOutSine).setOnComplete(Complete);
+		RectTransform panelRect = achievementNotifictn.GetComponent<RectTransform>();
+		LeanTween.moveY(panelRect, 180f, 0.5f).setEase(LeanTweenType.easeInOutSine).setOnComplete(Complete);
 	}
 
 	private void Complete()
@@ -824,7 +816,7 @@ public class AchievmentManager : MonoBehaviour
 		// popup becomes index 0.
 		notifications[0].transform.parent = null;
 		notifications.RemoveAt(0);
-		UnityEngine.Object.Destroy(backUp);
+		UnityEngine.Object.Destroy(shownNotification);
 		animationProgress = false;
 		CheckNotification();
 	}

@@ -17,8 +17,8 @@ public class ClaimCoins : MonoBehaviour {
 	}
 	public void OnClick() {
 		// The reward is read from the shown label, so it must hold a plain integer.
-		int tempCoins = int.Parse (goldAmount.text);
-		StoreManager.instance.AddDiamonds (tempCoins);
+		int reward = int.Parse (goldAmount.text);
+		StoreManager.instance.AddDiamonds (reward);
 		goldCount.text = StoreManager.instance.GetDiamondsCount ().ToString ();
 		// Hides the button after crediting so the reward can't be claimed twice.
 		this.gameObject.SetActive (false);

@@ -20,7 +20,7 @@ public class DailyBonusPop : MonoBehaviour
 
     public bool isSelectedTressure;
 
-    private int y;
+    private int selectedChest;
     private int casenumber;
     private int randomPowerUp;
 
@@ -40,8 +40,9 @@ public class DailyBonusPop : MonoBehaviour
             return;
         }
         isSelectedTressure = true;
-        // Kept in y so that FadeMeOut and Reset act on the same chest after this call returns.
-        y = i;
+        // Kept in selectedChest so that FadeMeOut and Reset act on the same chest after this
+        // call returns.
+        selectedChest = i;
         switch (i)
         {
             case 0:
@@ -56,7 +57,7 @@ public class DailyBonusPop : MonoBehaviour
 
                 ActivateSheen();
                 gameObject.GetComponentInChildren<Text>().enabled = false;
-                treasureImages[y].GetComponent<Button>().enabled = false;
+                treasureImages[selectedChest].GetComponent<Button>().enabled = false;
                 StartCoroutine(FadeMeOut(treasureImages[i]));
                 break;
             case 1:
@@ -69,7 +70,7 @@ public class DailyBonusPop : MonoBehaviour
 
                 ActivateSheen();               
                 gameObject.GetComponentInChildren<Text>().enabled = false;
-                treasureImages[y].GetComponent<Button>().enabled = false;
+                treasureImages[selectedChest].GetComponent<Button>().enabled = false;
                 StartCoroutine(FadeMeOut(treasureImages[i]));
                 break;
             case 2:
@@ -82,7 +83,7 @@ public class DailyBonusPop : MonoBehaviour
 
                 ActivateSheen();               
                 gameObject.GetComponentInChildren<Text>().enabled = false;
-                treasureImages[y].GetComponent<Button>().enabled = false;
+                treasureImages[selectedChest].GetComponent<Button>().enabled = false;
                 StartCoroutine(FadeMeOut(treasureImages[i]));              
                 break;
         }
@@ -96,16 +97,16 @@ public class DailyBonusPop : MonoBehaviour
     /// Waits 2 s for the open animation, then lowers alpha by deltaTime per frame, about 1 s from
     /// full to zero. Needs a CanvasGroup on the chest.
     /// </summary>
-    private IEnumerator FadeMeOut(RectTransform name)
+    private IEnumerator FadeMeOut(RectTransform chest)
     {
         yield return new WaitForSeconds(2);
-        CanvasGroup background = name.GetComponent<CanvasGroup>();
+        CanvasGroup background = chest.GetComponent<CanvasGroup>();
         while (background.alpha > 0)
         {
             background.alpha -= Time.deltaTime;
             yield return null;
         }
-        treasureImages[y].localScale = Vector3.zero;
+        treasureImages[selectedChest].localScale = Vector3.zero;
         plusOneNumber.SetActive(true);
         // Invoke calls by method name, so renaming FadeIn silently stops the reward step.
         Invoke("FadeIn", 0.2f);
@@ -279,31 +280,31 @@ public class DailyBonusPop : MonoBehaviour
         return 1;
     }
     /// <summary>
-    /// Restores the chest layout for the next opening. It uses y from the last pick and reverses
-    /// the ±80 shift applied to chests 0 and 2.
+    /// Restores the chest layout for the next opening. It uses selectedChest from the last pick
+    /// and reverses the ±80 shift applied to chests 0 and 2.
     /// </summary>
     public void Reset()
     {
         taptoContinue.SetActive(false);
-        if (y==0)
+        if (selectedChest==0)
         {
-            treasureImages[y].anchoredPosition -= new Vector2(80f, 0f);
+            treasureImages[selectedChest].anchoredPosition -= new Vector2(80f, 0f);
         }
-        else if(y == 2)
+        else if(selectedChest == 2)
         {
-            treasureImages[y].anchoredPosition += new Vector2(80f, 0f);
+            treasureImages[selectedChest].anchoredPosition += new Vector2(80f, 0f);
         }
-        treasureImages[y].GetComponent<Image>().sprite = treasure;
-        treasureImages[y].GetComponent<CanvasGroup>().alpha = 1;
+        treasureImages[selectedChest].GetComponent<Image>().sprite = treasure;
+        treasureImages[selectedChest].GetComponent<CanvasGroup>().alpha = 1;
         gameObject.GetComponentInChildren<Text>().enabled = true;
         treasureImages[0].localScale = Vector3.one;
         treasureImages[1].localScale = Vector3.one;
         treasureImages[2].localScale = Vector3.one;
-        anim[y].enabled = false;
+        anim[selectedChest].enabled = false;
         bonusImage.SetActive(false);
         bonusImage.GetComponent<CanvasGroup>().alpha = 0;
         plusOneNumber.SetActive(false);
-        treasureImages[y].GetComponent<Button>().enabled = true;
+        treasureImages[selectedChest].GetComponent<Button>().enabled = true;
         gameObject.GetComponentInChildren<Text>().enabled = true;
         gold.SetActive(false);
         life.SetActive(false);

@@ -165,14 +165,14 @@ public class DisplayParticularDetails : MonoBehaviour {
 	{
 		hex = hex.Replace ("0x", "");//in case the string is formatted 0xFFFFFF
 		hex = hex.Replace ("#", "");//in case the string is formatted #FFFFFF
-		byte x = 255;
-		byte a = byte.Parse (hex.Substring(0,2), System.Globalization.NumberStyles.HexNumber);
-		byte b = byte.Parse (hex.Substring(2,2), System.Globalization.NumberStyles.HexNumber);
-		byte c = byte.Parse (hex.Substring(4,2), System.Globalization.NumberStyles.HexNumber);
+		byte a = 255;
+		byte r = byte.Parse (hex.Substring(0,2), System.Globalization.NumberStyles.HexNumber);
+		byte g = byte.Parse (hex.Substring(2,2), System.Globalization.NumberStyles.HexNumber);
+		byte b = byte.Parse (hex.Substring(4,2), System.Globalization.NumberStyles.HexNumber);
 		if (hex.Length==8)
 		{
-			x= byte.Parse (hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
+			a= byte.Parse (hex.Substring(6,2), System.Globalization.NumberStyles.HexNumber);
 		}
-		return new Color32(a,b,c,x);
+		return new Color32(r,g,b,a);
 	}
 }

@@ -31,8 +31,8 @@ public class UnityAds : MonoBehaviour
 
             // The stamp is parsed with the invariant culture, the same one used when it is written
             // below, so a change of the device's culture does not break it.
-            DateTime str = System.Convert.ToDateTime(stamp, CultureInfo.InvariantCulture);
-            TimeSpan difference = str - System.DateTime.Now;
+            DateTime nextRewardTime = System.Convert.ToDateTime(stamp, CultureInfo.InvariantCulture);
+            TimeSpan difference = nextRewardTime - System.DateTime.Now;
 
             // The cooldown has ended once the stored time is no longer in the future.
             if(difference.TotalSeconds <= 0)

@@ -20,12 +20,12 @@ public class UpdateTimer : MonoBehaviour {
 			// The stored stamp is when the ad becomes available, so a positive gap is time still
 			// to wait.
 			DateTime stateTime = Convert.ToDateTime (DataManager.instance.gameData_Main.rewardLifeTimeStamp, CultureInfo.InvariantCulture);
-			TimeSpan elapsedTime = stateTime - DateTime.Now;
-			if (elapsedTime.TotalSeconds <= 0) {
-				adText.text = String.Format ("Watch AD",elapsedTime.Hours,elapsedTime.Minutes,elapsedTime.Seconds);	
+			TimeSpan remainingTime = stateTime - DateTime.Now;
+			if (remainingTime.TotalSeconds <= 0) {
+				adText.text = String.Format ("Watch AD",remainingTime.Hours,remainingTime.Minutes,remainingTime.Seconds);	
 			} else {
 				// Hours only, so waits of a day or more lose the day count.
-				adText.text = String.Format ("{0:D2}:{1:D2}:{2:D2}",elapsedTime.Hours,elapsedTime.Minutes,elapsedTime.Seconds);	
+				adText.text = String.Format ("{0:D2}:{1:D2}:{2:D2}",remainingTime.Hours,remainingTime.Minutes,remainingTime.Seconds);	
 			}	
 		} else {
 			adText.text = String.Format ("Watch AD");
