@@ -20,7 +20,7 @@ public class FBFrndsLevelBased : MonoBehaviour
     public List<long> frndsList = new List<long>();
 
     private string fbuserId = string.Empty;
-    private Vector2 Start = new Vector2(0, 0);
+    private Vector2 startPosition = new Vector2(0, 0);
     private string FriendStringList = string.Empty;
     private bool canLoadImage;
     private int level;
@@ -47,17 +47,17 @@ public class FBFrndsLevelBased : MonoBehaviour
         if (FB.IsLoggedIn && canCreateFrame)
         {
             canCreateFrame = false;
-            string k = GetLevelNumber().ToString();
-            if (FBLeaderBoardManager.instance.friendsLevelBasedDict.ContainsKey(k))
+            string levelKey = GetLevelNumber().ToString();
+            if (FBLeaderBoardManager.instance.friendsLevelBasedDict.ContainsKey(levelKey))
             {
-                FriendStringList = FBLeaderBoardManager.instance.friendsLevelBasedDict[k];
+                FriendStringList = FBLeaderBoardManager.instance.friendsLevelBasedDict[levelKey];
                 if (!String.IsNullOrEmpty(FriendStringList) && !FriendStringList.Equals(string.Empty))
                 {
                     GetFriendsID(FriendStringList);
                     canLoadImage = true;
-                    if (gameObject.transform.parent.name == k)
+                    if (gameObject.transform.parent.name == levelKey)
                     {
-                        InstantiateUsersAtLevel(frndsList.Count, Start);
+                        InstantiateUsersAtLevel(frndsList.Count, startPosition);
                     }
 
                     CallFBImage();
@@ -138,15 +138,15 @@ public class FBFrndsLevelBased : MonoBehaviour
         }
     }
 
-    private void InstantiateUsersAtLevel(int count, Vector2 Start)
+    private void InstantiateUsersAtLevel(int count, Vector2 startPosition)
     {
         for (int i = 0; i < count; i++)
         {
-            Image img = Instantiate(frameImage) as Image;
-            // Parenting under this marker makes Start (0,0) the marker's centre, so all frames
-            // start stacked there.
+            Image img = Instantiate(frameImage);
+            // Parenting under this marker makes startPosition (0,0) the marker's centre, so all
+            // frames start stacked there.
             img.rectTransform.parent = gameObject.transform;
-            img.rectTransform.anchoredPosition = Start;
+            img.rectTransform.anchoredPosition = startPosition;
             img.gameObject.SetActive(true);
             img.transform.parent = gameObject.transform;
             img.rectTransform.localScale = Vector3.one;
@@ -164,22 +164,22 @@ public class FBFrndsLevelBased : MonoBehaviour
     /// </summary>
     private void GetFriendsID(string friendString)
     {
-        string tempString = string.Empty;
+        string idString = string.Empty;
         for (int i = 0; i < FriendStringList.Length; i++)
         {
             if (FriendStringList[i] == ',')
             {
-                long id = Convert.ToInt64(tempString);
-                tempString = string.Empty;
+                long id = Convert.ToInt64(idString);
+                idString = string.Empty;
                 frndsList.Add(id);
             }
             else
             {
-                tempString = tempString + FriendStringList[i];
+                idString = idString + FriendStringList[i];
                 if (i == (FriendStringList.Length - 1))
                 {
-                    long id = Convert.ToInt64(tempString);
-                    tempString = string.Empty;
+                    long id = Convert.ToInt64(idString);
+                    idString = string.Empty;
                     frndsList.Add(id);
                 }
             }
@@ -238,18 +238,18 @@ public class FBFrndsLevelBased : MonoBehaviour
             string urlStr = (string)dataDict["url"];
             WWW urlToGetPic = new WWW(urlStr);
 
-            Texture2D textFb2 = new Texture2D(width, height, TextureFormat.DXT1, false);
+            Texture2D texture = new Texture2D(width, height, TextureFormat.DXT1, false);
 
             yield return urlToGetPic;
             // The download is loaded first, so the sprite takes the picture's own size.
-            urlToGetPic.LoadImageIntoTexture(textFb2);
+            urlToGetPic.LoadImageIntoTexture(texture);
             // The picture loaded into this image before is released.
             if (loadedPictures.Remove(myDP.sprite))
             {
                 Destroy(myDP.sprite.texture);
                 Destroy(myDP.sprite);
             }
-            myDP.sprite = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+            myDP.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             loadedPictures.Add(myDP.sprite);
 
         }

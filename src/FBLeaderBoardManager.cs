@@ -144,13 +144,13 @@ public class FBLeaderBoardManager : MonoBehaviour
                 for (int i = 0; i <= maxKeyValue; i++)
                 {
                     IDictionary _leaderboardDetailDict = (IDictionary)responseMsgDict[i.ToString()];
-                    FBLeaderBoard fb = new FBLeaderBoard();
-                    fb.normal_Rank = Convert.ToInt32(_leaderboardDetailDict["normal_Rank"]);
-                    fb.smart_Rank = Convert.ToInt32(_leaderboardDetailDict["smart_Rank"]);
-                    fb.userId = Convert.ToInt32(_leaderboardDetailDict["user_id"]);
-                    fb.totalScore = Convert.ToInt32(_leaderboardDetailDict["total_score"]);
-                    fb.fbID = Convert.ToString(_leaderboardDetailDict["facebook_id"]);
-                    fbLeaderBoard_List.Add(fb);
+                    FBLeaderBoard entry = new FBLeaderBoard();
+                    entry.normal_Rank = Convert.ToInt32(_leaderboardDetailDict["normal_Rank"]);
+                    entry.smart_Rank = Convert.ToInt32(_leaderboardDetailDict["smart_Rank"]);
+                    entry.userId = Convert.ToInt32(_leaderboardDetailDict["user_id"]);
+                    entry.totalScore = Convert.ToInt32(_leaderboardDetailDict["total_score"]);
+                    entry.fbID = Convert.ToString(_leaderboardDetailDict["facebook_id"]);
+                    fbLeaderBoard_List.Add(entry);
                 }
                 if (!leaderboardDetailsDict.ContainsKey(levelID.ToString()))
                 {
@@ -202,11 +202,11 @@ public class FBLeaderBoardManager : MonoBehaviour
         if (www.error == null)
         {
             string serverResponseUnEsc = WWW.UnEscapeURL(www.text);
-            IDictionary LeaderBoardFrndsDetailsDic = (IDictionary)Json.Deserialize(serverResponseUnEsc);
-            int responseCode = Int32.Parse(string.Format("{0}", LeaderBoardFrndsDetailsDic["responseCode"]));
+            IDictionary resultDict = (IDictionary)Json.Deserialize(serverResponseUnEsc);
+            int responseCode = Int32.Parse(string.Format("{0}", resultDict["responseCode"]));
             if (responseCode == 1)
             {
-                IDictionary responseMsgDict = (IDictionary)LeaderBoardFrndsDetailsDic["responseMsg"];
+                IDictionary responseMsgDict = (IDictionary)resultDict["responseMsg"];
                 for (int i = 0; i < responseMsgDict.Count; i++)
                 {
                     IDictionary _leaderBoardFrndsDetailsDic = (IDictionary)responseMsgDict[i.ToString()];

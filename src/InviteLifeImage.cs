@@ -33,16 +33,16 @@ public class InviteLifeImage : MonoBehaviour {
     public void SetupTimer() {
 
         SetLastInviteTime();
-        SetSprite(false);
+        ShowImage(false);
         StartCoroutine(Timer());
     }
 
     /// <summary>
     /// sets the sprite bool and handles the life imagation
     /// </summary>
-    /// <param name="_id"></param>
-    void SetSprite(bool _id) {
-        imageRenderer.gameObject.SetActive(_id);
+    /// <param name="show"></param>
+    void ShowImage(bool show) {
+        imageRenderer.gameObject.SetActive(show);
     }
 
 
@@ -69,7 +69,7 @@ public class InviteLifeImage : MonoBehaviour {
             // indicator from 10:05.
             if ((time - _lastInvite).TotalMinutes >= 5) {
 
-                SetSprite(true);
+                ShowImage(true);
                 yield break;
             }
             yield return 0;

@@ -46,14 +46,14 @@ public class LeaderboardManger : MonoBehaviour
     void FirstTimeInitialize()
     {
      
-        Dictionary<string,int> scoreTemp=new Dictionary<string,int>();                 
+        Dictionary<string,int> levelScores=new Dictionary<string,int>();                 
         for (int i = 1; i <= NoofLevels; i++)
         {             
-            scoreTemp.Add("Level" + i, 0);
+            levelScores.Add("Level" + i, 0);
           
         }        
       
-        PlayerPrefs.SetString("LeaderboarScore",Json.Serialize(scoreTemp));             
+        PlayerPrefs.SetString("LeaderboarScore",Json.Serialize(levelScores));             
         InitializeTheScore();										
     }
 
@@ -61,10 +61,10 @@ public class LeaderboardManger : MonoBehaviour
     {
         if(PlayerPrefs.HasKey("LeaderboarScore"))                       
         {
-            string tempString = PlayerPrefs.GetString("LeaderboarScore");       
-            if (!String.IsNullOrEmpty(tempString))                        
+            string savedScores = PlayerPrefs.GetString("LeaderboarScore");       
+            if (!String.IsNullOrEmpty(savedScores))                        
             {
-                maxScoreDict = Json.Deserialize(tempString) as IDictionary;            
+                maxScoreDict = Json.Deserialize(savedScores) as IDictionary;            
             }
         }
     }

@@ -178,13 +178,13 @@ public class MailBoxFieldNew : MonoBehaviour
 			
 						WWW urlToGetPic = new WWW (urlStr);
 			
-						Texture2D textFb2 = new Texture2D (width, height, TextureFormat.DXT1, false);
+						Texture2D texture = new Texture2D (width, height, TextureFormat.DXT1, false);
 			
 						yield return urlToGetPic;
 			
 	
-						myDP.sprite = Sprite.Create (textFb2, new Rect (0, 0, textFb2.width, textFb2.height), new Vector2 (0.5f, 0.5f));
-						urlToGetPic.LoadImageIntoTexture (textFb2);
+						myDP.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
+						urlToGetPic.LoadImageIntoTexture (texture);
 			
 						IsFbImgUpdated = true;
 			
@@ -192,7 +192,7 @@ public class MailBoxFieldNew : MonoBehaviour
 						print ("Error");
 				}
 		}
-		private void SetTheMgs (string str)
+		private void SetTheMgs (string fromName)
 		{
 				string itemType;
 				string requestType=string.Empty;
@@ -208,7 +208,7 @@ public class MailBoxFieldNew : MonoBehaviour
 						requestType = "sent";
 				else if(typeOfMailBoxField == TypeOfMailBoxField.RequestField)
 						requestType = "requested";
-				msg.text = str + " has " + requestType +" you a " + itemType;
+				msg.text = fromName + " has " + requestType +" you a " + itemType;
 		}
 
 		private void SetItemImg (string _id)

@@ -571,9 +571,9 @@ public class MailBoxManagerNew : MonoBehaviour {
         for (int j = 0; j < maxRequestToSent; j++)        //creates for the diamonds and lives request 
         {
             List<string> idsDiamond = new List<string>();
-            List<string> keystatus = new List<string>(diamondRequestListDict.Keys);
+            List<string> keys = new List<string>(diamondRequestListDict.Keys);
 
-            foreach (var _key in keystatus)
+            foreach (var _key in keys)
             {
                 if (diamondRequestListDict[_key] != 0)
                 {
@@ -636,8 +636,8 @@ public class MailBoxManagerNew : MonoBehaviour {
         for (int j = 0; j < lifeMaxRequestToSent; j++)
         {
             List<string> idsLife = new List<string>();
-            List<string> keystatus = new List<string>(lifeRequestListDict.Keys);
-            foreach (var _key in keystatus)
+            List<string> keys = new List<string>(lifeRequestListDict.Keys);
+            foreach (var _key in keys)
             {
                 if (lifeRequestListDict[_key] != 0)
                 {
@@ -745,12 +745,12 @@ public class MailBoxManagerNew : MonoBehaviour {
                                         mailRequestDataList["data"] = (string)mail["data"];
                                         mailRequestList.Add(mailRequestDataList);   //currentrequestdata
 
-                                        GameObject requestOfLifeObj = (GameObject)Instantiate(prefabsList[1], Vector2.one, Quaternion.identity);
+                                        GameObject requestRow = Instantiate(prefabsList[1], Vector2.one, Quaternion.identity);
                                         // Setting parent keeps the world position, so scale and
                                         // rotation are reset right after to match the list.
-                                        requestOfLifeObj.transform.parent = scrollContentsList[1].transform;   //requests is in index1
-                                        requestOfLifeObj.transform.localScale = new Vector3(1f, 1f, 1f);
-                                        requestOfLifeObj.transform.localRotation = Quaternion.identity;
+                                        requestRow.transform.parent = scrollContentsList[1].transform;   //requests is in index1
+                                        requestRow.transform.localScale = new Vector3(1f, 1f, 1f);
+                                        requestRow.transform.localRotation = Quaternion.identity;
 
                                         if (currentTab == CurrentTab.Request)   //if current tab is request here 1 stands for request tab(since index starting from 0)
                                         {//so if request tab is open refresh the currentItems List
@@ -760,7 +760,7 @@ public class MailBoxManagerNew : MonoBehaviour {
                                         }
                                         // Set up after the tab list is refreshed; images load one
                                         // second later through LoadFieldFBImg.
-                                        requestOfLifeObj.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.RequestField, mailRequestDataList);   //finally creates a request tab
+                                        requestRow.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.RequestField, mailRequestDataList);   //finally creates a request tab
                                         
                                         
                                     }
@@ -789,10 +789,10 @@ public class MailBoxManagerNew : MonoBehaviour {
                                         //calling the gift message instantly on gift received 
                                         AchievmentManager.instance.ReceivedGift();
 
-                                        GameObject createRewardObj = (GameObject)Instantiate(prefabsList[0], Vector2.one, Quaternion.identity);
-                                        createRewardObj.transform.parent = scrollContentsList[0].transform;  //in index 0 so gift tab
-                                        createRewardObj.transform.localScale = new Vector3(1, 1, 1);
-                                        createRewardObj.transform.localRotation = Quaternion.identity;
+                                        GameObject rewardRow = Instantiate(prefabsList[0], Vector2.one, Quaternion.identity);
+                                        rewardRow.transform.parent = scrollContentsList[0].transform;  //in index 0 so gift tab
+                                        rewardRow.transform.localScale = new Vector3(1, 1, 1);
+                                        rewardRow.transform.localRotation = Quaternion.identity;
 
                                         if (currentTab == CurrentTab.Gift)
                                         {
@@ -800,7 +800,7 @@ public class MailBoxManagerNew : MonoBehaviour {
                                             GetCurrentTabFields(0);  //where gift tab is selcted(index 0)
                                             Invoke("LoadFieldFBImg", 1f);
                                         }
-                                        createRewardObj.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.reciveField, mailRrewardDataList);
+                                        rewardRow.GetComponent<MailBoxFieldNew>().InitialSetUp(TypeOfMailBoxField.reciveField, mailRrewardDataList);
                                     }
                                     CheckGiftsRequest();
                                 }
