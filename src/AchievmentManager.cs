@@ -130,7 +130,7 @@ public class AchievmentManager : MonoBehaviour
 		StoreData();
 	}
 
-	public void GetJellyCount()
+	public void CountJelly()
 	{
 		winJellyCount++;
 	}
@@ -144,13 +144,13 @@ public class AchievmentManager : MonoBehaviour
 	/// Holds the jellies and blocks left when a level is lost; AddLoseMatchJellyBlock subtracts
 	/// these from the level's counters.
 	/// </summary>
-	public void GetLoseJellyBlockCount(int countJelly, int countBlock)
+	public void SetLoseJellyBlockCount(int countJelly, int countBlock)
 	{
 		loseJellycount = countJelly;
 		loseBlockcount = countBlock;
 	}
 
-	public void GetBlockCount()
+	public void CountBlock()
 	{
 		winBlockCount++;
 	}

@@ -344,7 +344,7 @@ public class DataManager : MonoBehaviour
 			break;
 
 		case DataManager.Action.Load:
-			StoreManager.instance.AddDiamondCount ();
+			StoreManager.instance.LoadDiamondCount ();
 			LifeManager.Instance.lostLifeTimeStamp = gameData_Main.lostLifeTimeStamp;
 			LifeManager.Instance.currentLifeCount = gameData_Main.LifeCounter;
 			break;
@@ -356,7 +356,7 @@ public class DataManager : MonoBehaviour
 		SaveData (TypeOfData.GameData);
 	}
 
-	public void AddPowerUnlocked ()
+	public void AddPowerUpCounts ()
 	{
 		gameData_Main.powerUpCpuntDict_Main = Json.Serialize (StoreManager.instance.powerupCountDict);
 		SaveData (TypeOfData.GameData);

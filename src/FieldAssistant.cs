@@ -136,7 +136,7 @@ public class FieldAssistant : MonoBehaviour
 		// Deactivated at once, so gravity and counts made before the end of the frame no longer see it.
 		block.gameObject.SetActive (false);
 		Destroy (block.gameObject);
-		AchievmentManager.instance.GetBlockCount ();
+		AchievmentManager.instance.CountBlock ();
 		AudioAssistant.Shot ("BlockCrush");
 	}
 

@@ -163,7 +163,7 @@ public class SessionAssistant : MonoBehaviour
 		// The level's jellies: a win adds them all to the jellies destroyed, a loss those that
 		// are no longer left (AddLoseMatchJellyBlock).
 		for (int i = FindObjectsOfType (typeof(Jelly)).Length; i > 0; i--)
-			am.GetJellyCount ();
+			am.CountJelly ();
 		am.isFromReviveGame = false;
 		am.isFromCombineBomb = false;
 		am.isPlayedAlready = false;
@@ -837,8 +837,8 @@ public class SessionAssistant : MonoBehaviour
 		// grows by the blocks crushed.
 		int blocks = FindObjectsOfType (typeof(Block)).Length;
 		for (int i = blocks; i > 0; i--)
-			am.GetBlockCount ();
-		am.GetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, blocks);
+			am.CountBlock ();
+		am.SetLoseJellyBlockCount (FindObjectsOfType (typeof(Jelly)).Length, blocks);
 		am.AddLoseMatchJellyBlock ();
 		// A lost life ends a run of wins without losing.
 		am.ResetContinousWinWithoutLifeLost ();

@@ -76,9 +76,9 @@ public class StoreManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This reloads the saved balance; it adds nothing.
+	/// This reloads the saved balance.
 	/// </summary>
-	public void AddDiamondCount()
+	public void LoadDiamondCount()
 	{
 		diamonds = DataManager.instance.ReturnInt (DataManager.TypeOfCategory.Diamonds);
 	}
@@ -140,7 +140,7 @@ public class StoreManager : MonoBehaviour
 			}
 		}
 
-		DataManager.instance.AddPowerUnlocked();
+		DataManager.instance.AddPowerUpCounts();
 	}
 
 	public void StoreData ()
@@ -382,7 +382,7 @@ public class StoreManager : MonoBehaviour
 		if (powerupCountDict.ContainsKey (_name))
 		{
 			powerupCountDict [_name] += _amount;
-			DataManager.instance.AddPowerUnlocked();
+			DataManager.instance.AddPowerUpCounts();
 			StoreData ();
 		
 		}
@@ -419,7 +419,7 @@ public class StoreManager : MonoBehaviour
 			AchievmentManager.instance.UpdateLevelCountHistroy();
 		}
 
-		DataManager.instance.AddPowerUnlocked();
+		DataManager.instance.AddPowerUpCounts();
 		StoreData ();
 		ItemCount.RefreshAll ();
 	}

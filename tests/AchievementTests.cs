@@ -336,7 +336,7 @@ public class AchievementTests : GameTest
 	{
 		LevelProfile.main = new LevelProfile { level = level };
 		Am.isPlayedAlready = false;
-		Am.GetLoseJellyBlockCount (jelliesLeft, 0);
+		Am.SetLoseJellyBlockCount (jelliesLeft, 0);
 		Am.AddLoseMatchJellyBlock ();
 	}
 
