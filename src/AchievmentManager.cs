@@ -824,7 +824,6 @@ public class AchievmentManager : MonoBehaviour
 	private string GetDetailsFromFile(string fileName)
 	{
 		TextAsset textAsset = Resources.Load(fileName) as TextAsset;
-		string text = textAsset.text;
-		return text;
+		return textAsset.text;
 	}
 }

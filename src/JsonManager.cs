@@ -71,8 +71,7 @@ public class JsonManager : MonoBehaviour {
 	/// </summary>
 	string GetDetailsFromFile(string fileName){
 		TextAsset textAsset = Resources.Load(fileName) as TextAsset;
-		string sourceStr = textAsset.text;
-		return sourceStr;
+		return textAsset.text;
 	}
 
 	void GetLevelDetailsData(string sourceStr){
@@ -123,8 +122,7 @@ public class JsonManager : MonoBehaviour {
 
 	public string GetData(string key){
 		// PlayerPrefs.GetString returns an empty string for a missing key.
-		string str = PlayerPrefs.GetString (key);
-		return str;
+		return PlayerPrefs.GetString (key);
 	}
 
 	public bool HasKey(string key){
