@@ -25,7 +25,6 @@ public class VisibleAssistant : MonoBehaviour {
             // Each button's bounds are tested every frame in world units against a fixed box from
             // -4 to 4 on x and -6 to 6 on y.
             levelsList[i].GetWorldCorners(corners);
-            // The highest y, lowest y, highest x and lowest x of the corners.
             float maxY = Mathf.Max(corners.Select(c => c.y).ToArray());
             float minY = Mathf.Min(corners.Select(c => c.y).ToArray());
             float maxX = Mathf.Max(corners.Select(c => c.x).ToArray());

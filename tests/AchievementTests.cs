@@ -1,5 +1,5 @@
-// Achievements; rate the app, info and quotes; analytics; the small
-// screen widgets. Then AchievmentManager's rules and DisplayParticularDetails.hexToColor.
+// Achievements; rate the app, info and quotes; analytics; the small screen widgets. Then
+// AchievmentManager's rules and DisplayParticularDetails.hexToColor.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Pick a level, play it, win, lose and revive or quit, pause, resume and skip; then
-// the rules they rest on: moves, swaps, refill, each goal's win and lose, revive, skip, stars.
+// Pick a level, play it, win, lose and revive or quit, pause, resume and skip; then the rules
+// they rest on: moves, swaps, refill, each goal's win and lose, revive, skip, stars.
 using System;
 using System.Collections;
 using System.Collections.Generic;

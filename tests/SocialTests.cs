@@ -1,5 +1,5 @@
-// Facebook login, logout, share and invite; the mailbox; friends' leaderboard
-// and friends on the map, with the Facebook and game server stand-ins.
+// Facebook login, logout, share and invite; the mailbox; friends' leaderboard and friends on
+// the map, with the Facebook and game server stand-ins.
 using System;
 using System.Linq;
 using Facebook.Unity;

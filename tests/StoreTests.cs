@@ -1,5 +1,5 @@
-// The store, coin packs, lives over time, the daily bonus and the
-// rewarded ad; then the rules they rest on.
+// The store, coin packs, lives over time, the daily bonus and the rewarded ad; then the rules
+// they rest on.
 using System;
 using System.Globalization;
 using System.Linq;
